@@ -1,0 +1,44 @@
+using System.Net.Sockets;
+
+namespace Garmetec.OpenLDV.ControlPanel
+{
+    ///<summary>
+    /// System.Net.IPAddress extensions
+    ///</summary>
+    public static class Extensions
+    {
+        ///<summary>
+        /// Returns the address as an integer in host order (h).
+        ///</summary>
+        ///<param name="ipAddress"></param>
+        public static int HostAddressIPv4(
+            this System.Net.IPAddress ipAddress)
+        {
+            // IPv6 addresses have 16 bytes and cannot fit in an int, so they are rejected up
+            // front.
+            if (ipAddress.AddressFamily != AddressFamily.InterNetwork)
+            {
+                throw new System.InvalidOperationException(
+                    "The HostAddressIPv4 operation was performed on an IPAddress that does not represent an IPv4 address.");
+            }
+
+            //copy the bytes
+            var b = ipAddress.GetAddressBytes();
+
+            //return it
+            return System.BitConverter.ToInt32(b, 0);
+        } //HostAddressIPv4
+
+
+        ///<summary>
+        /// Returns the address as an integer in network byte order (n).
+        ///</summary>
+        ///<param name="ipAddress"></param>
+        public static int NetAddressIPv4(
+            this System.Net.IPAddress ipAddress)
+        {
+            // Swaps the bytes back on a little-endian machine, giving 0xC0A80102 for 192.168.1.2.
+            return System.Net.IPAddress.HostToNetworkOrder(ipAddress.HostAddressIPv4());
+        } //NetAddressIPv4
+    } //Extensions
+} //namespace

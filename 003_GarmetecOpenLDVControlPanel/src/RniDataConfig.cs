@@ -1,0 +1,443 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using Microsoft.Win32;
+
+namespace Garmetec.OpenLDV.ControlPanel
+{
+    /// <summary>
+    /// Registry-backed settings for one xDriver interface. The name has the form
+    /// X.&lt;profile&gt;.&lt;downlink key&gt;, and each setter writes to the device key before it
+    /// updates the cached field.
+    /// </summary>
+    internal sealed class RniDataConfig : DevInterfaceDataConfig
+    {
+        public const string LDVX_LONWORKS_KEY     = "Software\\LonWorks";
+        public const string LDVX_XDRIVER_KEY      = "Software\\LonWorks\\xDriver";
+        public const string LDVX_PROFILES_KEY     = LDVX_XDRIVER_KEY + "\\Profiles";
+
+        private const string KEY_ADDRESS          = "RemoteTcpAddress";
+        private const string KEY_PORT             = "RemoteTcpPort";
+        private const string KEY_UPLINK_KEY       = "UplinkKey";
+        private const string KEY_UPLINK_NETWORK   = "LnsNetworkName";
+        private const string KEY_AUTH_ENABLE      = "AuthenticationFlag";
+        private const string KEY_AUTH_KEY         = "NextAuthenticationKey";
+        /// <summary>
+        /// Written only with the default value, and any stored value that fails validation is reset
+        /// back to it.
+        /// </summary>
+        private const string KEY_AUTH_KEY_OLD     = "CurrentAuthenticationKey"; // For Win32 xDriver backward compatibility.
+        private const string KEY_SECRET_PHRASE    = "SharedSecret";
+        public  const string DEFAULT_DESC_L5      = "xDriver Remote Network Interface";
+        public  const string DEFAULT_DESC_PA      = "LonScanner Protocol Analyzer";
+        public  const ushort DEFAULT_PORT_L5      = 1628;
+        public  const ushort DEFAULT_PORT_PA      = 1629;
+
+        public const LdvDeviceCaps DEFAULT_RNI_MASK =
+            LdvDeviceCaps.LDV_DEVCAP_ALL_STATIC |
+            LdvDeviceCaps.LDV_DEVCAP_CURRENTLY_L5 |
+            LdvDeviceCaps.LDV_DEVCAP_CURRENTLY_L2;
+
+        public const LdvDeviceCaps DEFAULT_RNI_CAPS_L5 =
+            LdvDeviceCaps.LDV_DEVCAP_L5 |
+            LdvDeviceCaps.LDV_DEVCAP_XDRIVER |
+            LdvDeviceCaps.LDV_DEVCAP_SICB |
+            LdvDeviceCaps.LDV_DEVCAP_CURRENTLY_L5;
+
+        public const LdvDeviceCaps DEFAULT_RNI_CAPS_PA =
+            LdvDeviceCaps.LDV_DEVCAP_PA |
+            LdvDeviceCaps.LDV_DEVCAP_XDRIVER |
+            LdvDeviceCaps.LDV_DEVCAP_LDVEX;
+
+        private string address;
+        private ushort port;
+        private string uplinkKey = string.Empty;
+        private string uplinkNetwork = string.Empty;
+        private string authKey = string.Empty;
+        private LdvAuthenticationType authType;
+        private string secretPhrase;
+
+        private const string UPLINK_REGISTRY_KEY = @"SOFTWARE\LonWorks\xDriver\RNIs";
+
+        /// <summary>
+        /// Indexes into the three-part name. Profile and DownlinkKey below use the literals 1 and 2
+        /// instead.
+        /// </summary>
+        private const int PART_X = 0;
+        private const int PART_PROFILE = 1;
+        private const int PART_DOWNLINK_KEY = 2;
+
+        public static RniDataConfig Create(string name, RniInterfaceType interfaceType)
+        {
+            return new RniDataConfig(name, interfaceType);
+        }
+
+        private RniDataConfig(string name, RniInterfaceType interfaceType)
+            : base(name, LdvDriverId.LDV_DRV_XDRIVER)
+        {
+            InterfaceType = interfaceType;
+
+            // Authentication is switched on and the legacy key is seeded before the defaults
+            // below, so a new interface starts in MD5 mode with the default key.
+            using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+            {
+                key.SetValue(KEY_AUTH_ENABLE, (int)1, RegistryValueKind.DWord);
+                key.SetValue(KEY_AUTH_KEY_OLD, "00000000000000000000000000000000");
+            }
+
+            LdvDeviceCaps caps;
+            if (IsLonScanner)
+            {
+                Description = DEFAULT_DESC_PA;
+                Port = DEFAULT_PORT_PA;
+                caps = DEFAULT_RNI_CAPS_PA;
+            }
+            else
+            {
+                Description = DEFAULT_DESC_L5;
+                Port = DEFAULT_PORT_L5;
+                caps = DEFAULT_RNI_CAPS_L5;
+            }
+            // The mask limits which capability bits count. Find later tests Caps & CapsMask for
+            // the PA bit to recover the interface type.
+            DeviceInfo = new LdvDeviceInfo { DriverId = ClassID, Caps = caps, CapsMask = DEFAULT_RNI_MASK };
+        }
+
+        public static RniDataConfig Find(string name)
+        {
+            return new RniDataConfig(name);
+        }
+
+        private RniDataConfig(string name)
+            : base(name)
+        {
+            LdvDeviceInfo deviceInfo = DeviceInfo;
+            // The PA bit is inside DEFAULT_RNI_MASK through the static caps, so an interface
+            // created as a LonScanner reads back as PA. Anything else is treated as L5.
+            InterfaceType = (deviceInfo.Caps & deviceInfo.CapsMask & LdvDeviceCaps.LDV_DEVCAP_PA) != 0
+                ? RniInterfaceType.RNI_INTERFACE_PA
+                : RniInterfaceType.RNI_INTERFACE_L5;
+
+            using (RegistryKey key = OpenMyDeviceKey(false))
+            {
+                address        = Convert.ToString(key.GetValue(KEY_ADDRESS));
+                // A missing port falls back to the default for this type: 1629 for a protocol
+                // analyzer, 1628 otherwise.
+                port           = Convert.ToUInt16(key.GetValue(KEY_PORT,
+                    IsLonScanner ? DEFAULT_PORT_PA : DEFAULT_PORT_L5));
+                uplinkKey      = Convert.ToString(key.GetValue(KEY_UPLINK_KEY, string.Empty));
+                uplinkNetwork  = Convert.ToString(key.GetValue(KEY_UPLINK_NETWORK, string.Empty));
+                authKey        = Convert.ToString(key.GetValue(KEY_AUTH_KEY, string.Empty));
+                secretPhrase   = Convert.ToString(key.GetValue(KEY_SECRET_PHRASE));
+
+                // Validate the build-in xDriver MD5 authentication key.  This is used by the Win32
+                // xDriver for backward compatibility with older NodeBuilder Resource Files (NXF).
+                // Note that any value other than the default is no longer used as of xDriver v1.20.
+                object o = key.GetValue(KEY_AUTH_KEY_OLD);
+                if (o != null)
+                {
+                    string currentAuthKey = Convert.ToString(o);
+                    if (!IsValidMD5AuthenticationKey(currentAuthKey))
+                    {
+                        LdvLog.Trace(LdvLogType.Error, "Detected bad '{0}' value ({1}) for \"{2}\".  Resetting to default MD5 key.",
+                            KEY_AUTH_KEY_OLD, currentAuthKey, name);
+                        using (RegistryKey kKey = OpenMyDeviceKey(true)) // Open in read/write mode
+                        {
+                            // Reset to default MD5 key
+                            kKey.SetValue(KEY_AUTH_KEY_OLD, "00000000000000000000000000000000");
+                        }
+                    }
+                }
+            }
+
+            // Assigning through the property stores the default description, so an empty one gets
+            // written back once it is loaded.
+            if (string.IsNullOrEmpty(description))
+                Description = IsLonScanner ? DEFAULT_DESC_PA : DEFAULT_DESC_L5;
+
+            // A stored secret phrase implies secret-phrase mode. With no phrase the mode is MD5
+            // key.
+            authType = string.IsNullOrEmpty(secretPhrase)
+                ? LdvAuthenticationType.Md5Key
+                : LdvAuthenticationType.SecretPhrase;
+        }
+
+        private static readonly string[] SEPARATORS = { "." };
+
+        public string Profile
+        {
+            // Limiting the split to three parts keeps any further dots inside the downlink key.
+            // For example, "X.Default.a.b" gives profile "Default" and key "a.b".
+            get { return Name.Split(SEPARATORS, 3, StringSplitOptions.None)[1]; }
+            set
+            {
+                if (string.IsNullOrEmpty(value))
+                    throw new ArgumentException("xDriver Profile name must be non-empty.");
+
+                // A dot in the profile would move the component boundaries and make the name parse
+                // back into different parts.
+                if (value.Contains(SEPARATORS[0]))
+                    throw new ArgumentException(string.Format(
+                        "xDriver Profile name must not contain \"{0}\" separator characters.", SEPARATORS[0]));
+
+                string[] parts = Name.Split(SEPARATORS, 3, StringSplitOptions.None);
+                parts[1] = value;
+                // Assigning Name runs ValidateName, so a profile that does not exist is rejected
+                // there.
+                Name = string.Join(SEPARATORS[0], parts);
+            }
+        }
+
+        public string DownlinkKey
+        {
+            get { return Name.Split(SEPARATORS, 3, StringSplitOptions.None)[2]; }
+            set
+            {
+                // The downlink key may contain dots. Only the first two dots act as separators.
+                if (string.IsNullOrEmpty(value))
+                    throw new ArgumentException("xDriver Downlink Key must be non-empty.");
+
+                string[] parts = Name.Split(SEPARATORS, 3, StringSplitOptions.None);
+                parts[2] = value;
+                Name = string.Join(SEPARATORS[0], parts);
+            }
+        }
+
+        [ReadOnly(true)]
+        public RniInterfaceType InterfaceType { get; private set; }
+
+        public string Address
+        {
+            get
+            {
+                if (address == null) throw new InvalidOperationException("Address has not been set yet!");
+                return address;
+            }
+            set
+            {
+                // Validation runs first and may rewrite value, so the change test compares the
+                // normalized form.
+                ValidateHostEntry(ref value);
+                if (address == value) return;
+
+                using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+                {
+                    key.SetValue(KEY_ADDRESS, value);
+                }
+                address = value;
+                NotifyPropertyChanged("Address");
+            }
+        }
+
+        public ushort Port
+        {
+            get { return port; }
+            set
+            {
+                // A ushort can never exceed MaxValue, so the effective rule is that port 0 is
+                // rejected.
+                if (value <= 0 || value > ushort.MaxValue)
+                    throw new ArgumentOutOfRangeException(RM.GetString("RM_ErrPortOutOfRange"));
+                if (port == value) return;
+
+                using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+                {
+                    key.SetValue(KEY_PORT, value, RegistryValueKind.DWord);
+                }
+                port = value;
+                NotifyPropertyChanged("Port");
+            }
+        }
+
+        public string UplinkKey
+        {
+            get { return uplinkKey; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException(KEY_UPLINK_KEY, "Value cannot be null.");
+                value = value.Trim();
+                if (InvalidNameRegex.IsMatch(value))
+                    throw new ArgumentException(string.Format("The uplink key \"{0}\" contains one or more invalid characters.", value));
+                if (uplinkKey == value) return;
+
+                // The uplink map lives in a shared key named X.<profile>.<uplink key> that points
+                // at this downlink key. The old entry is removed before the new one is added, so a
+                // renamed key leaves no stale mapping.
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(UPLINK_REGISTRY_KEY))
+                {
+                    if (!string.IsNullOrEmpty(uplinkKey))
+                        key.DeleteValue(string.Format("X.{0}.{1}", Profile, uplinkKey), false);
+                    if (!string.IsNullOrEmpty(value))
+                        key.SetValue(string.Format("X.{0}.{1}", Profile, value), DownlinkKey);
+                }
+                using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+                {
+                    key.SetValue(KEY_UPLINK_KEY, value);
+                }
+                uplinkKey = value;
+                NotifyPropertyChanged(KEY_UPLINK_KEY);
+            }
+        }
+
+        public string UplinkNetwork
+        {
+            get { return uplinkNetwork; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("UplinkNetwork", "Value cannot be null.");
+                if (uplinkNetwork == value) return;
+
+                using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+                {
+                    key.SetValue(KEY_UPLINK_NETWORK, value);
+                }
+                uplinkNetwork = value;
+                NotifyPropertyChanged("UplinkNetwork");
+            }
+        }
+
+        public LdvAuthenticationType AuthType
+        {
+            get { return authType; }
+            set
+            {
+                if (authType == value) return;
+                switch (value)
+                {
+                    case LdvAuthenticationType.Md5Key:
+                        // Deleting the stored phrase is how MD5 mode is recorded. The cached
+                        // phrase is kept so that switching back can restore it.
+                        SetSecretPhrase(null);
+                        break;
+                    case LdvAuthenticationType.SecretPhrase:
+                        SetSecretPhrase(secretPhrase);
+                        // On switching back, the auth key is rebuilt from the remembered phrase,
+                        // or set to the default key when there is none.
+                        SetAuthKey(string.IsNullOrEmpty(secretPhrase)
+                            ? "00000000000000000000000000000000"
+                            : AuthenticationOption.CreateMD5String(secretPhrase));
+                        break;
+                    default:
+                        throw new ArgumentException("AuthType", "Unhandled authentication type!");
+                }
+                authType = value;
+                NotifyPropertyChanged("AuthType");
+            }
+        }
+
+        public string AuthKey
+        {
+            get { return authKey; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("AuthKey", "Value cannot be null.");
+                NormalizeAuthKey(ref value);
+                if (!IsValidMD5AuthenticationKey(value))
+                    throw new ArgumentException(RM.GetString("RM_InvalidAuthKey"));
+
+                if (authKey == value) return;
+                SetAuthKey(value);
+                NotifyPropertyChanged("AuthKey");
+            }
+        }
+
+        private void SetAuthKey(string authKey)
+        {
+            if (this.authKey == authKey) return;
+
+            using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+            {
+                key.SetValue(KEY_AUTH_KEY, authKey);
+            }
+            this.authKey = authKey;
+        }
+
+        public string SecretPhrase
+        {
+            get { return secretPhrase; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("SecretPhrase", "Value cannot be null.");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    // For example, 15 characters is rejected, 16 to 63 is accepted, and 64 is
+                    // rejected. An empty string clears the phrase and sets the default key.
+                    if (value.Length < 16 || value.Length > 63)
+                        throw new ArgumentOutOfRangeException("SecretPhrase",
+                            "The secret phrase must be empty, or between 16 and 63 characters in length.");
+                }
+
+                if (secretPhrase == value) return;
+                SetSecretPhrase(value);
+                // Setting a phrase always overwrites the auth key with its MD5 string, so the two
+                // stay in step.
+                SetAuthKey(value.Length == 0
+                    ? "00000000000000000000000000000000"
+                    : AuthenticationOption.CreateMD5String(value));
+                NotifyPropertyChanged("SecretPhrase");
+            }
+        }
+
+        private void SetSecretPhrase(string secretPhrase)
+        {
+            using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+            {
+                if (secretPhrase == null)
+                {
+                    // AuthType == LdvAuthenticationType.Md5Key, so disable secret-phrase
+                    key.DeleteValue(KEY_SECRET_PHRASE, false);
+                }
+                else
+                {
+                    key.SetValue(KEY_SECRET_PHRASE, secretPhrase);
+                }
+            }
+
+            // Remember the secret phrase value even when AuthType == LdvAuthenticationType.Md5Key
+            if (secretPhrase != null)
+                this.secretPhrase = secretPhrase;
+        }
+
+        protected override void ValidateName(ref string name)
+        {
+            base.ValidateName(ref name);
+            string[] parts = name.Split(SEPARATORS, 3, StringSplitOptions.None);
+            if (parts.Length < 3)
+                throw new ArgumentException("xDriver name must contain at least three components separated by '.' characters.");
+            // The comparison is case-insensitive, so "x.Default.k" is also accepted.
+            if (string.Compare(parts[0], "X", true) != 0)
+                throw new ArgumentException("First component of xDriver name must be 'X'.");
+            if (string.IsNullOrEmpty(parts[1]) || string.IsNullOrEmpty(parts[2]))
+                throw new ArgumentException("All components of xDriver name must be non-empty.");
+            // Only profiles with a subkey under LDVX_PROFILES_KEY are accepted, matched
+            // case-insensitively.
+            if (!IsValidXDriverProfile(parts[1]))
+                throw new ArgumentException(string.Format("The xDriver Profile \"{0}\" does not exist.", parts[1]));
+        }
+
+        [ReadOnly(true)]
+        public bool IsLonScanner { get { return InterfaceType == RniInterfaceType.RNI_INTERFACE_PA; } }
+
+        [ReadOnly(true)]
+        public static string[] XDriverProfiles
+        {
+            get
+            {
+                using(RegistryKey key = Registry.LocalMachine.OpenSubKey(LDVX_PROFILES_KEY)) {
+                    // An absent profiles key means no profiles exist, so every name fails
+                    // validation.
+                    if (key == null) return new string[0];
+                    return key.GetSubKeyNames();
+                }
+            }
+        }
+
+        public static bool IsValidXDriverProfile(string profile)
+        {
+            return XDriverProfiles.Contains(profile, StringComparer.OrdinalIgnoreCase);
+        }
+    }
+}

@@ -1,0 +1,162 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using System.Timers;
+
+namespace Garmetec.OpenLDV.ControlPanel
+{
+    /// <summary>
+    /// Device interface information for a remote network interface.
+    /// </summary>
+    internal class RniDevInterfaceInfo : DevInterfaceInfo
+    {
+        /// <summary>
+        /// 180000 ms is 3 minutes. After that the timer aborts the test.
+        /// </summary>
+        protected const int WATCHDOG_TIMEOUT = 180000;      //The test wont run for more than 3 minutes
+        protected const int LDVX_SVCPIN_STEPS = 20;
+        protected const int LDVX_NUMTESTS = 25;
+
+        public bool ResetCounts = false;
+
+        private System.Timers.Timer testTimer = null;
+
+        [DllImport("LonworksInterfacesDiag.dll", EntryPoint = "StartRNITest")]
+        protected static extern bool StartRniTest(String pName, String pAddress, uint port, bool bProtocolAnalyzerType, bool bResetCounts);
+        [DllImport("LonworksInterfacesDiag.dll", EntryPoint = "StopRNITest")]
+        protected static extern bool StopRniTest();
+        [DllImport("LonworksInterfacesDiag.dll", EntryPoint = "AbortRNITest")]
+        protected static extern bool AbortRniTest();
+
+        public RniDevInterfaceInfo(RniDataConfig rniDataConfig)
+            : base(rniDataConfig, rniDataConfig.IsLonScanner ? LonWorksInterfaces.AppImage.RNIPA : LonWorksInterfaces.AppImage.RNIL5)
+        {
+            string desc = rniDataConfig.Description;
+            Description = !string.IsNullOrEmpty(desc)
+                ? desc
+                : (rniDataConfig.IsLonScanner ? "LonScanner Interface" : "RNI Interface");
+        }
+
+        public RniDevInterfaceInfo(string name)
+            : this(RniDataConfig.Find(name))
+        {
+        }
+
+        [ReadOnly(true)]
+        public RniDataConfig RniData { get { return DataConfig as RniDataConfig; } }
+
+        [ReadOnly(true)]
+        public override LdvFeatureFlags Features {
+            get { return LdvFeatureFlags.Test | LdvFeatureFlags.Cancel
+                       | LdvFeatureFlags.Remove | LdvFeatureFlags.ProgressBar; }
+        }
+
+        public override int GetMaxNumberTest()
+        {
+            return LDVX_NUMTESTS;
+        }
+
+        public override bool Test()
+        {
+            // One-shot watchdog that is started before the native call, so a test that never
+            // finishes still gets aborted.
+            testTimer = new System.Timers.Timer(WATCHDOG_TIMEOUT);
+            testTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnAbortTest);
+            testTimer.AutoReset = false;
+            testTimer.Enabled = true;
+
+            DevInterfaceInfo.DiagnosticWindow.AddLine(1);
+            try
+            {
+                // Any failure is reported only as an exception here. TestInProgress is not set in
+                // that case, so a later complete or kill skips the native stop or abort.
+                StartRniTest(RniData.Name, RniData.Address, RniData.Port, RniData.IsLonScanner, ResetCounts);
+            }
+            catch (Exception ex)
+            {
+                App.ShowError("Failed to start test.\nError: " + ex.Message);
+                return false;
+            }
+            TestInProgress = true;
+            return true;
+        }
+
+        public override void TestComplete()
+        {        
+            // The watchdog is disarmed before anything else so it cannot fire and abort a test
+            // that has already finished.
+            if (testTimer != null)
+            {
+                testTimer.Stop();
+                testTimer = null;
+            }
+
+            if (!TestInProgress)
+                return;
+
+            try
+            {
+                StopRniTest();
+            }
+            catch (Exception ex)
+            {
+                App.ShowError("Failed to stop test.\nError: " + ex.Message);
+                // TestInProgress stays true when the stop fails, so a later TestComplete or
+                // KillTest tries again.
+                return;
+            }
+
+            TestInProgress = false;
+            DevInterfaceInfo.DiagnosticWindow.AddLine(1);
+        }
+
+        public override void KillTest()
+        {
+            if (testTimer != null)
+            {
+                testTimer.Stop();
+                testTimer = null;
+            }
+
+            if (!TestInProgress)
+                return;
+
+            // The abort runs on its own thread, and after a short pause the test is marked
+            // finished whether or not the abort has returned.
+            System.Threading.Thread myThread = new System.Threading.Thread(AbortThreadFunction);
+            myThread.Start();
+            System.Threading.Thread.Sleep(100);
+
+            TestInProgress = false;
+        }
+        
+        public override bool SetTransceiverID(int xID)
+        {
+            // Only the low byte is compared and stored, so IDs above 255 wrap around.
+            if ((byte)RniData.TransceiverId != (byte)xID)
+            {
+                RniData.TransceiverId = (LdvTransceiverId)(byte)xID; 
+            }         
+            return true;
+        }
+
+        /// <summary>
+        /// Runs on a timer thread-pool thread, not on the UI thread.
+        /// </summary>
+        private void OnAbortTest(object source, ElapsedEventArgs e)
+        {
+            using (new WaitCursor())
+            {
+                KillTest();
+            }
+        }
+
+        public void AbortThreadFunction()
+        {
+            using (new WaitCursor())
+            {
+                AbortRniTest();
+            }
+        }
+    }
+}
