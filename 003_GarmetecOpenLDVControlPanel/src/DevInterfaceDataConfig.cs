@@ -214,7 +214,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         // The failure is logged and null is returned. Callers such as GetIsAvailable treat null as
         // "unknown".
-        if (lReturnCode != LdvCode.OK)
+        if (lReturnCode != LdvCode.LDV_OK)
         {
           LdvLog.Trace(LdvLogType.Error,
               "There was a failure accessing the \"{0}\" " +
@@ -229,7 +229,7 @@ namespace Garmetec.OpenLDV.ControlPanel
       {
         LdvCode retcode = LdvInterface.SetDeviceInfo(name, value);
 
-        if (retcode != LdvCode.OK)
+        if (retcode != LdvCode.LDV_OK)
         {
           string errMsg = string.Format(
               "There was a failure setting the \"{0}\" network interface information.\nError: {1} ({1:D})",
@@ -387,7 +387,15 @@ namespace Garmetec.OpenLDV.ControlPanel
       using (RegistryKey deviceRegKey = OpenDeviceKey(oldName, false))
       {
         // Only the access rules are copied to the new key; owner and audit sections are not.
-        RegistrySecurity security = deviceRegKey.GetAccessControl(AccessControlSections.Access);
+        RegistrySecurity security = null;
+        try
+        {
+          security = deviceRegKey.GetAccessControl(AccessControlSections.Access);
+        }
+        catch (PlatformNotSupportedException)
+        {
+          // No access rules on this platform: the new key gets default security.
+        }
         using (RegistryKey newDeviceRegKey = CreateDeviceKey(newName, security))
         {
           foreach (string valueName in deviceRegKey.GetValueNames())

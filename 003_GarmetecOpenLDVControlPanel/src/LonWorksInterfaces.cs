@@ -2748,7 +2748,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 			if (curInfo is RniDevInterfaceInfo)
 			{
 				rniInfo = curInfo as RniDevInterfaceInfo;
-				var pros = (rniInfo.RniData.InterfaceType == RniInterfaceType.Rni) ? new RniProperties(rniInfo) : new RniBaseProperties(rniInfo);
+				var pros = (rniInfo.RniData.InterfaceType == RniInterfaceType.RNI_INTERFACE_L5) ? new RniProperties(rniInfo) : new RniBaseProperties(rniInfo);
 				if (!RniDataConfig.IsValidXDriverProfile(rniInfo.RniData.Profile))
 				{
 					DisplayStatusBarWarning(string.Format("Warning: The xDriver Profile \"{0}\" does not exist!",

@@ -75,7 +75,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         }
 
         private RniDataConfig(string name, RniInterfaceType interfaceType)
-            : base(name, LdvDriverId.LDV_DRV_XDRIVER)
+            : base(name, LdvDriverId.LDV_DRIVERID_ILON)
         {
             InterfaceType = interfaceType;
 

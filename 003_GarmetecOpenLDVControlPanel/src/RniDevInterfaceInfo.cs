@@ -29,7 +29,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         protected static extern bool AbortRniTest();
 
         public RniDevInterfaceInfo(RniDataConfig rniDataConfig)
-            : base(rniDataConfig, rniDataConfig.IsLonScanner ? LonWorksInterfaces.AppImage.RNIPA : LonWorksInterfaces.AppImage.RNIL5)
+            : base(rniDataConfig, rniDataConfig.IsLonScanner ? LonWorksInterfaces.AppImage.LonScannerInterface : LonWorksInterfaces.AppImage.RniInterface)
         {
             string desc = rniDataConfig.Description;
             Description = !string.IsNullOrEmpty(desc)

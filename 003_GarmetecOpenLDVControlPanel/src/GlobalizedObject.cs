@@ -1,0 +1,82 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+
+namespace Garmetec.OpenLDV.ControlPanel
+{
+    /// <summary>
+    /// An object shown in the property grid with the display names and descriptions that the
+    /// resources hold under each property's name and its name + "Description", in the order of
+    /// GetSortOrder.
+    /// </summary>
+    internal class GlobalizedObject : ICustomTypeDescriptor
+    {
+        /// <summary>
+        /// Property names in display order; null keeps the declared order.
+        /// </summary>
+        public virtual string[] GetSortOrder()
+        {
+            return null;
+        }
+
+        public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+        {
+            PropertyDescriptor[] globalized = TypeDescriptor.GetProperties(this, attributes, true)
+                .Cast<PropertyDescriptor>()
+                .Select(λ => (PropertyDescriptor) new GlobalizedPropertyDescriptor(λ))
+                .ToArray();
+            var properties = new PropertyDescriptorCollection(globalized);
+            string[] sortOrder = GetSortOrder();
+            return sortOrder == null ? properties : properties.Sort(sortOrder);
+        }
+
+        public PropertyDescriptorCollection GetProperties()
+        {
+            return GetProperties(null);
+        }
+
+        public AttributeCollection GetAttributes() { return TypeDescriptor.GetAttributes(this, true); }
+        public string GetClassName() { return TypeDescriptor.GetClassName(this, true); }
+        public string GetComponentName() { return TypeDescriptor.GetComponentName(this, true); }
+        public TypeConverter GetConverter() { return TypeDescriptor.GetConverter(this, true); }
+        public EventDescriptor GetDefaultEvent() { return TypeDescriptor.GetDefaultEvent(this, true); }
+        public PropertyDescriptor GetDefaultProperty() { return TypeDescriptor.GetDefaultProperty(this, true); }
+        public object GetEditor(Type editorBaseType) { return TypeDescriptor.GetEditor(this, editorBaseType, true); }
+        public EventDescriptorCollection GetEvents(Attribute[] attributes) { return TypeDescriptor.GetEvents(this, attributes, true); }
+        public EventDescriptorCollection GetEvents() { return TypeDescriptor.GetEvents(this, true); }
+        public object GetPropertyOwner(PropertyDescriptor pd) { return this; }
+
+        /// <summary>
+        /// A property whose display name and description come from the resources.
+        /// </summary>
+        private class GlobalizedPropertyDescriptor : PropertyDescriptor
+        {
+            private readonly PropertyDescriptor basePropertyDescriptor;
+
+            public GlobalizedPropertyDescriptor(PropertyDescriptor basePropertyDescriptor)
+                : base(basePropertyDescriptor)
+            {
+                this.basePropertyDescriptor = basePropertyDescriptor;
+            }
+
+            public override string DisplayName
+            {
+                get { return LonWorksInterfaces.RM.GetString(Name) ?? basePropertyDescriptor.DisplayName; }
+            }
+
+            public override string Description
+            {
+                get { return LonWorksInterfaces.RM.GetString(Name + "Description") ?? basePropertyDescriptor.Description; }
+            }
+
+            public override Type ComponentType { get { return basePropertyDescriptor.ComponentType; } }
+            public override bool IsReadOnly { get { return basePropertyDescriptor.IsReadOnly; } }
+            public override Type PropertyType { get { return basePropertyDescriptor.PropertyType; } }
+            public override bool CanResetValue(object component) { return basePropertyDescriptor.CanResetValue(component); }
+            public override object GetValue(object component) { return basePropertyDescriptor.GetValue(component); }
+            public override void ResetValue(object component) { basePropertyDescriptor.ResetValue(component); }
+            public override void SetValue(object component, object value) { basePropertyDescriptor.SetValue(component, value); }
+            public override bool ShouldSerializeValue(object component) { return basePropertyDescriptor.ShouldSerializeValue(component); }
+        }
+    }
+}
