@@ -1,0 +1,275 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.Win32;
+
+namespace Garmetec.OpenLDV.ControlPanel
+{
+    /// <summary>
+    /// Registry-backed settings for one IP-852 interface of this PC. Each setter writes to the
+    /// device key before it updates the cached field.
+    /// </summary>
+    internal sealed class Ip852DataConfig : DevInterfaceDataConfig
+    {
+        private const string KEY_ADDRESS          = "IpAddress";
+        private const string KEY_PORT             = "IpPort";
+        private const string KEY_AUTH_KEY         = "AuthenticationKey";
+        private const string KEY_SECRET_PHRASE    = "SharedSecret";
+        private const string KEY_CHANNEL_TIMING   = "ChannelTiming";
+        public  const string DEFAULT_DESC         = "IP-852 Interface";
+        /// <summary>
+        /// 1628 is the registered LonTalk port that IP-852 channel members exchange their packets
+        /// on; 1629 is left to the configuration server.
+        /// </summary>
+        public  const ushort DEFAULT_PORT         = 1628;
+        public  const string DEFAULT_AUTH_KEY     = "00000000000000000000000000000000";
+
+        private string address;
+        private ushort port;
+        private string authKey = DEFAULT_AUTH_KEY;
+        private LdvAuthenticationType authType;
+        private string secretPhrase;
+        private ushort channelTiming;
+
+        public static Ip852DataConfig Create(string name, string address, ushort port)
+        {
+            return new Ip852DataConfig(name, address, port);
+        }
+
+        private Ip852DataConfig(string name, string address, ushort port)
+            : base(name, LdvDriverId.LDV_DRIVERID_LWIP)
+        {
+            DeviceInfo = new LdvDeviceInfo
+            {
+                DriverId = ClassID,
+                Caps = LdvDeviceCaps.LDV_DEVCAP_L5,
+                CapsMask = LdvDeviceCaps.LDV_DEVCAP_ALL_STATIC
+            };
+
+            // A new interface starts in MD5 mode with the default key.
+            SetAuthKey(DEFAULT_AUTH_KEY);
+            Description = DEFAULT_DESC;
+            Address = address;
+            Port = port;
+        }
+
+        public static Ip852DataConfig Find(string name)
+        {
+            return new Ip852DataConfig(name);
+        }
+
+        private Ip852DataConfig(string name)
+            : base(name)
+        {
+            // The stored address is taken as it is: an invalid one is shown with a warning when
+            // the interface is selected.
+            using (RegistryKey key = OpenMyDeviceKey(false))
+            {
+                address       = Convert.ToString(key.GetValue(KEY_ADDRESS, string.Empty));
+                port          = Convert.ToUInt16(key.GetValue(KEY_PORT, DEFAULT_PORT));
+                authKey       = Convert.ToString(key.GetValue(KEY_AUTH_KEY, DEFAULT_AUTH_KEY));
+                secretPhrase  = Convert.ToString(key.GetValue(KEY_SECRET_PHRASE));
+                channelTiming = Convert.ToUInt16(key.GetValue(KEY_CHANNEL_TIMING, 0));
+            }
+
+            if (string.IsNullOrEmpty(description))
+                Description = DEFAULT_DESC;
+
+            // A stored secret phrase implies secret-phrase mode. With no phrase the mode is MD5
+            // key.
+            authType = string.IsNullOrEmpty(secretPhrase)
+                ? LdvAuthenticationType.Md5Key
+                : LdvAuthenticationType.SecretPhrase;
+        }
+
+        /// <summary>
+        /// True only for an IPv4 address in dotted-decimal form, such as "192.168.1.2".
+        /// </summary>
+        public static bool IsValidIPAddress(string address)
+        {
+            IPAddress ip;
+            return address != null
+                && address.Trim().Split('.').Length == 4
+                && IPAddress.TryParse(address.Trim(), out ip)
+                && ip.AddressFamily == AddressFamily.InterNetwork;
+        }
+
+        /// <summary>
+        /// Checks an address and port for a new or changed interface: the address must be IPv4
+        /// and no other IP-852 interface may use the same address and port.
+        /// </summary>
+        public static ValidationMsgCode ValidateAddress(string address, int port, Ip852DataConfig self)
+        {
+            IPAddress ip;
+            // A valid IPv6 address is told apart from one that is no address at all.
+            if (!IsValidIPAddress(address))
+                return IPAddress.TryParse(address ?? string.Empty, out ip) && ip.AddressFamily == AddressFamily.InterNetworkV6
+                    ? ValidationMsgCode.InvalidIpv4AddrError
+                    : ValidationMsgCode.InvalidIpAddrError;
+            if (port <= 0 || port > ushort.MaxValue)
+                return ValidationMsgCode.PortOutOfRangeError;
+            if (LonWorksInterfaces.Ip852Devices.Any(λ => λ != self && λ.Port == port
+                    && IsValidIPAddress(λ.Address) && IPAddress.Parse(λ.Address).Equals(IPAddress.Parse(address))))
+                return ValidationMsgCode.AddrInUseError;
+            return ValidationMsgCode.NoError;
+        }
+
+        public string Address
+        {
+            get { return address; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("Address", "Value cannot be null.");
+                value = value.Trim();
+                if (address == value) return;
+                ValidationMsgCode code = ValidateAddress(value, port == 0 ? DEFAULT_PORT : port, this);
+                if (code != ValidationMsgCode.NoError)
+                    throw new ArgumentException(GetMsgString(code, Name));
+
+                using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+                {
+                    key.SetValue(KEY_ADDRESS, value);
+                }
+                address = value;
+                NotifyPropertyChanged("Address");
+            }
+        }
+
+        public ushort Port
+        {
+            get { return port; }
+            set
+            {
+                if (value <= 0)
+                    throw new ArgumentOutOfRangeException(RM.GetString("RM_ErrPortOutOfRange"));
+                if (port == value) return;
+                if (IsValidIPAddress(address) && ValidateAddress(address, value, this) == ValidationMsgCode.AddrInUseError)
+                    throw new ArgumentException(GetMsgString(ValidationMsgCode.AddrInUseError, Name));
+
+                using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+                {
+                    key.SetValue(KEY_PORT, value, RegistryValueKind.DWord);
+                }
+                port = value;
+                NotifyPropertyChanged("Port");
+            }
+        }
+
+        /// <summary>
+        /// The channel timing of the IP-852 channel, in milliseconds.
+        /// </summary>
+        public ushort ChannelTiming
+        {
+            get { return channelTiming; }
+            set
+            {
+                if (channelTiming == value) return;
+
+                using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+                {
+                    key.SetValue(KEY_CHANNEL_TIMING, value, RegistryValueKind.DWord);
+                }
+                channelTiming = value;
+                NotifyPropertyChanged("ChannelTiming");
+            }
+        }
+
+        public LdvAuthenticationType AuthType
+        {
+            get { return authType; }
+            set
+            {
+                if (authType == value) return;
+                switch (value)
+                {
+                    case LdvAuthenticationType.Md5Key:
+                        // Deleting the stored phrase is how MD5 mode is recorded. The cached
+                        // phrase is kept so that switching back can restore it.
+                        SetSecretPhrase(null);
+                        break;
+                    case LdvAuthenticationType.SecretPhrase:
+                        SetSecretPhrase(secretPhrase);
+                        SetAuthKey(string.IsNullOrEmpty(secretPhrase)
+                            ? DEFAULT_AUTH_KEY
+                            : AuthenticationOption.CreateMD5String(secretPhrase));
+                        break;
+                    default:
+                        throw new ArgumentException("AuthType", "Unhandled authentication type!");
+                }
+                authType = value;
+                NotifyPropertyChanged("AuthType");
+            }
+        }
+
+        public string AuthKey
+        {
+            get { return authKey; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("AuthKey", "Value cannot be null.");
+                NormalizeAuthKey(ref value);
+                if (!IsValidMD5AuthenticationKey(value))
+                    throw new ArgumentException(RM.GetString("RM_InvalidAuthKey"));
+
+                if (authKey == value) return;
+                SetAuthKey(value);
+                NotifyPropertyChanged("AuthKey");
+            }
+        }
+
+        private void SetAuthKey(string authKey)
+        {
+            using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+            {
+                key.SetValue(KEY_AUTH_KEY, authKey);
+            }
+            this.authKey = authKey;
+        }
+
+        public string SecretPhrase
+        {
+            get { return secretPhrase; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("SecretPhrase", "Value cannot be null.");
+
+                if (!string.IsNullOrEmpty(value))
+                {
+                    if (value.Length < 16 || value.Length > 63)
+                        throw new ArgumentOutOfRangeException("SecretPhrase",
+                            "The secret phrase must be empty, or between 16 and 63 characters in length.");
+                }
+
+                if (secretPhrase == value) return;
+                SetSecretPhrase(value);
+                // Setting a phrase always overwrites the auth key with its MD5 string, so the two
+                // stay in step.
+                SetAuthKey(value.Length == 0
+                    ? DEFAULT_AUTH_KEY
+                    : AuthenticationOption.CreateMD5String(value));
+                NotifyPropertyChanged("SecretPhrase");
+            }
+        }
+
+        private void SetSecretPhrase(string secretPhrase)
+        {
+            using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
+            {
+                if (secretPhrase == null)
+                {
+                    // AuthType == LdvAuthenticationType.Md5Key, so disable secret-phrase
+                    key.DeleteValue(KEY_SECRET_PHRASE, false);
+                }
+                else
+                {
+                    key.SetValue(KEY_SECRET_PHRASE, secretPhrase);
+                }
+            }
+
+            // Remember the secret phrase value even when AuthType == LdvAuthenticationType.Md5Key
+            if (secretPhrase != null)
+                this.secretPhrase = secretPhrase;
+        }
+    }
+}
