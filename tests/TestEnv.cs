@@ -44,6 +44,13 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 CopyDirectory(dir, Path.Combine(to, Path.GetFileName(dir)));
         }
 
+        /// <summary>A private field of obj (for example a form's menu item).</summary>
+        public static T Field<T>(object obj, string name)
+        {
+            return (T) obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .GetValue(obj);
+        }
+
         #region Native stand-ins
 
         [DllImport("LonworksInterfacesDiag.dll", EntryPoint = "StubLastCall")]

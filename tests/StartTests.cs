@@ -1,0 +1,126 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Garmetec.OpenLDV.ControlPanel.Properties;
+using Xunit;
+
+namespace Garmetec.OpenLDV.ControlPanel.Tests
+{
+    /// <summary>
+    /// Issue 2: the start, the View menu, Exit and a second start.
+    /// </summary>
+    public class StartTests
+    {
+        public StartTests()
+        {
+            TestEnv.Init();
+        }
+
+        private static MenuItem Menu(LonWorksInterfaces form, string name)
+        {
+            return TestEnv.Field<MenuItem>(form, name);
+        }
+
+        [Fact]
+        public void StartListsTheDefinitionsAndSelectsTheLastOne()
+        {
+            RniDataConfig.Create("X.Default.StartA", RniInterfaceType.RNI_INTERFACE_L5);
+            RniDataConfig.Create("X.Default.StartB", RniInterfaceType.RNI_INTERFACE_PA);
+            Settings.Default.SelectedInterface = "X.Default.StartB";
+            try
+            {
+                using (var form = new LonWorksInterfaces())
+                {
+                    form.Show();
+                    var pane = TestEnv.Field<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane");
+                    string[] names = pane.interfacesList.Items.Cast<ListViewItem>().Select(λ => λ.Text).ToArray();
+
+                    Assert.Equal("LonWorks Interfaces" + (UacSecurity.IsAdmin ? " (Administrator)" : ""), form.Text);
+                    Assert.Contains("X.Default.StartA", names);
+                    Assert.Equal("X.Default.StartB", pane.interfacesList.SelectedItems[0].Text);
+                    Assert.IsType<RniBaseProperties>(pane.propertiesFormControl1.propertyGrid.SelectedObject);
+                    Assert.Equal("Version 1.00.000 (LNS 4.00)",
+                        TestEnv.Field<ToolStripStatusLabel>(form, "openLdvVersionToolStripStatusLabel").Text);
+                    Assert.NotNull(form.Menu);
+                }
+            }
+            finally
+            {
+                DevInterfaceDataConfig.DeleteDeviceKey("X.Default.StartA");
+                DevInterfaceDataConfig.DeleteDeviceKey("X.Default.StartB");
+            }
+        }
+
+        [Fact]
+        public void ViewMenuTogglesThePaneAndArrangesTheList()
+        {
+            Settings.Default.SortByName = false;
+            using (var form = new LonWorksInterfaces())
+            {
+                form.Show();
+                var split = TestEnv.Field<SplitContainer>(form, "splitContainer");
+                Assert.True(split.Panel2Collapsed);
+                Menu(form, "menuShowDiagnosticWindow").PerformClick();
+                Assert.False(split.Panel2Collapsed);
+
+                Menu(form, "menuSortByName").PerformClick();
+                Assert.True(Menu(form, "menuSortByName").Checked);
+                Assert.False(Menu(form, "menuSortByType").Checked);
+                var rniMenu = TestEnv.Field<ContextMenu>(form, "cmRniAction");
+                MenuItem sortList = rniMenu.MenuItems.Cast<MenuItem>().First(λ => λ.Text == "&Arrange Interfaces by");
+                Assert.True(sortList.MenuItems.Cast<MenuItem>().First(λ => λ.Text == "&Name").Checked);
+                Assert.False(sortList.MenuItems.Cast<MenuItem>().First(λ => λ.Text == "&Type").Checked);
+            }
+        }
+
+        [Fact]
+        public void ClosingSavesTheWindowStateForTheNextStart()
+        {
+            Settings.Default.FirstInvocation = false;
+            using (var form = new LonWorksInterfaces())
+            {
+                form.Show();
+                form.Location = new Point(33, 44);
+                form.Size = new Size(700, 520);
+                Menu(form, "menuShowDetached").Checked = true;
+                Menu(form, "menuSortByName").PerformClick();
+                form.Close();
+            }
+
+            Assert.Equal(new Size(700, 520), Settings.Default.AppSize);
+            Assert.True(Settings.Default.ShowDetached);
+            Assert.True(Settings.Default.SortByName);
+            using (var form = new LonWorksInterfaces())
+            {
+                form.Show();
+                Assert.Equal(new Size(700, 520), form.Size);
+                Assert.Equal(new Point(33, 44), form.Location);
+                Assert.True(Menu(form, "menuShowDetached").Checked);
+                Assert.True(Menu(form, "menuSortByName").Checked);
+            }
+        }
+
+        [Fact]
+        public void SecondStartRaisesTheRunningWindow()
+        {
+            using (var running = new Mutex(true, App.MutexName))
+            {
+                App.Main();
+                Assert.StartsWith(string.Format("PostMessage(0xffff, 0x{0:x}, ", App.WM_SHOWME), TestEnv.LastUser32Call);
+            }
+
+            using (var form = new LonWorksInterfaces())
+            {
+                form.Show();
+                form.WindowState = FormWindowState.Minimized;
+                var message = Message.Create(form.Handle, App.WM_SHOWME, IntPtr.Zero, IntPtr.Zero);
+                typeof(LonWorksInterfaces).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { message });
+                Assert.Equal(FormWindowState.Normal, form.WindowState);
+            }
+        }
+    }
+}
