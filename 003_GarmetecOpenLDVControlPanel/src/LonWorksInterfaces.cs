@@ -2995,6 +2995,9 @@ namespace Garmetec.OpenLDV.ControlPanel
 			if (!appSettings.FirstInvocation)
 			{
 				Size = appSettings.AppSize;
+				// Under Mono the designer's CenterScreen is applied after OnLoad and would move the
+				// window away from the restored position.
+				StartPosition = FormStartPosition.Manual;
 				Location = appSettings.AppLocation;
 				WindowState = appSettings.AppState;
 				this.lonWorksInterfacesPane.interfacesList.Size = appSettings.ListSize;
