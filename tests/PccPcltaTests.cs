@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -23,19 +22,14 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             TestEnv.Init();
         }
 
-        private static T Field<T>(object o, string name)
-        {
-            return (T) o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-        }
-
         private static ListView List(LonWorksInterfaces f)
         {
-            return Field<LonWorksInterfacesPane>(f, "lonWorksInterfacesPane").interfacesList;
+            return TestEnv.Field<LonWorksInterfacesPane>(f, "lonWorksInterfacesPane").interfacesList;
         }
 
         private static PropertyGrid Grid(LonWorksInterfaces f)
         {
-            return Field<LonWorksInterfacesPane>(f, "lonWorksInterfacesPane").propertiesFormControl1.propertyGrid;
+            return TestEnv.Field<LonWorksInterfacesPane>(f, "lonWorksInterfacesPane").propertiesFormControl1.propertyGrid;
         }
 
         /// <summary>Selects the card (again) and returns the grid's object, read from the card.</summary>
@@ -50,7 +44,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
 
         private static void Click(LonWorksInterfaces f, string menu)
         {
-            Field<MenuItem>(f, menu).PerformClick();
+            TestEnv.Field<MenuItem>(f, menu).PerformClick();
             Application.DoEvents();
         }
 
@@ -89,7 +83,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 props.PCCPCLTA_SystemImagePath = new FilePath("/opt/images/custom.nbi");
                 props.PCCPCLTA_TransceiverParams = "01 02 03 04 05 06 07";
                 Assert.True(props.PccPcltaDevInfo.IsDirty);
-                Field<MenuItem>(f, "menuFile").PerformSelect();
+                TestEnv.Field<MenuItem>(f, "menuFile").PerformSelect();
                 Assert.Contains("TransceiverParams=01 02 03 04 05 06 07", LastAdapterCall);
                 Assert.False(props.PccPcltaDevInfo.IsDirty);
 
@@ -102,14 +96,14 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Assert.Equal("01 02 03 04 05 06 07", props.PCCPCLTA_TransceiverParams);
 
                 // The VNI MIP image without LNS: a warning, and no test.
-                var warning = Field<ToolStripStatusLabel>(f, "otherToolStripStatusLabel");
+                var warning = TestEnv.Field<ToolStripStatusLabel>(f, "otherToolStripStatusLabel");
                 Registry.LocalMachine.DeleteSubKeyTree(App.LNS_INSTALL_KEY);
                 try
                 {
                     props.PCCPCLTA_NiApplication = PccPcltaNiApplication.VniMip;
                     Assert.True(warning.Visible);
                     Assert.Equal(LonWorksInterfaces.RM.GetString("PCCPCLTA_VniMipWarning"), warning.ToolTipText);
-                    Assert.False(Field<MenuItem>(f, "menuTest").Enabled);
+                    Assert.False(TestEnv.Field<MenuItem>(f, "menuTest").Enabled);
                 }
                 finally
                 {
@@ -147,7 +141,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             {
                 f.Show();
                 SelectCard(f, "LON1");
-                Assert.True(Field<MenuItem>(f, "menuTest").Enabled);
+                Assert.True(TestEnv.Field<MenuItem>(f, "menuTest").Enabled);
 
                 Click(f, "menuTest");
                 Assert.Equal("StartPccPcltaTest(0)", TestEnv.LastDiagCall);
