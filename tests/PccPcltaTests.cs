@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -72,8 +73,10 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 PccPcltaProperties props = SelectCard(f, "LON1");
                 Assert.Equal("LON1", props.PCCPCLTA_Name);
 
-                // The transceiver, NI application and flush setting are saved at once.
-                props.PCCPCLTA_Transceiver = PccPcltaTransceiverId.TP1250;
+                // The transceiver, NI application and flush setting are saved at once. The grid
+                // sets the transceiver from its description.
+                PropertyDescriptor transceiver = TypeDescriptor.GetProperties(props)["PCCPCLTA_Transceiver"];
+                transceiver.SetValue(props, transceiver.Converter.ConvertFromString("TP-1250"));
                 Assert.StartsWith("PccPclta_SetTxParams(0, TransceiverId=0x03", LastAdapterCall);
                 props.PCCPCLTA_AutomaticFlushCancel = true;
                 props.PCCPCLTA_NiApplication = PccPcltaNiApplication.UserSetting;
