@@ -36,11 +36,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             LonWorksInterfaces.Ip852Devices.RemoveAll(λ => names.Contains(λ.Name));
         }
 
-        private static T Get<T>(object o, string field)
-        {
-            return (T) o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-        }
-
         private void Open()
         {
             form = new LonWorksInterfaces();
@@ -48,25 +43,25 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             Application.DoEvents();
         }
 
-        private ListView List { get { return Get<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane").interfacesList; } }
+        private ListView List { get { return TestEnv.Field<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane").interfacesList; } }
 
         private Ip852Properties Grid
         {
-            get { return (Ip852Properties) Get<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane").propertiesFormControl1.propertyGrid.SelectedObject; }
+            get { return (Ip852Properties) TestEnv.Field<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane").propertiesFormControl1.propertyGrid.SelectedObject; }
         }
 
         private void Click(string menuItem)
         {
-            Get<MenuItem>(form, menuItem).PerformClick();
+            TestEnv.Field<MenuItem>(form, menuItem).PerformClick();
             Application.DoEvents();
         }
 
         private static void Fill(AddIp852Form f, string name, string address, string port)
         {
-            Get<TextBox>(f, "txtName").Text = name;
-            Get<TextBox>(f, "txtAddress").Text = address;
-            Get<TextBox>(f, "txtPort").Text = port;
-            Get<Button>(f, "btnOK").PerformClick();
+            TestEnv.Field<TextBox>(f, "txtName").Text = name;
+            TestEnv.Field<TextBox>(f, "txtAddress").Text = address;
+            TestEnv.Field<TextBox>(f, "txtPort").Text = port;
+            TestEnv.Field<Button>(f, "btnOK").PerformClick();
         }
 
         /// <summary>Interface > Add > IP-852 Interface..., answered with the given entries.</summary>
@@ -112,9 +107,9 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             try
             {
                 Open();
-                Assert.False(Get<MenuItem>(form, "menuAddIp852").Enabled);
-                Assert.DoesNotContain(Get<ContextMenu>(form, "addContextMenu").MenuItems.Cast<MenuItem>(),
-                    λ => λ.Text == Get<MenuItem>(form, "menuAddIp852").Text);
+                Assert.False(TestEnv.Field<MenuItem>(form, "menuAddIp852").Enabled);
+                Assert.DoesNotContain(TestEnv.Field<ContextMenu>(form, "addContextMenu").MenuItems.Cast<MenuItem>(),
+                    λ => λ.Text == TestEnv.Field<MenuItem>(form, "menuAddIp852").Text);
                 Assert.False(List.Items.ContainsKey("ip852-nolns"));
             }
             finally
@@ -165,14 +160,14 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             Assert.Equal("127.0.0.4", Grid.IP852_IPAddress);
             Assert.Equal(1704, Grid.IP852_Port);
             Assert.Equal(7, Grid.IP852_ChannelTiming);
-            Assert.False(Get<ToolStripStatusLabel>(form, "otherToolStripStatusLabel").Visible);
+            Assert.False(TestEnv.Field<ToolStripStatusLabel>(form, "otherToolStripStatusLabel").Visible);
             form.Close();
 
             using (RegistryKey key = DevInterfaceDataConfig.OpenDeviceKey("ip852-restart", true))
                 key.SetValue("IpAddress", "not-an-address");
             Open();
             Select("ip852-restart");
-            ToolStripStatusLabel warning = Get<ToolStripStatusLabel>(form, "otherToolStripStatusLabel");
+            ToolStripStatusLabel warning = TestEnv.Field<ToolStripStatusLabel>(form, "otherToolStripStatusLabel");
             Assert.True(warning.Visible);
             Assert.Equal(Resources.IP852_AddrWarning, warning.ToolTipText);
         }
