@@ -31,14 +31,9 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             TestEnv.Init();
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T) owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
         private static void Click(Form form, string menuItem)
         {
-            Field<MenuItem>(form, menuItem).PerformClick();
+            TestEnv.Field<MenuItem>(form, menuItem).PerformClick();
         }
 
         private static RegistryKey DriverParameters()
@@ -74,12 +69,12 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 int nameIndex = -1;
                 TestEnv.OnNextDialog<GeneralSettingsForm>(d =>
                 {
-                    pages = Field<NumericUpDown>(d, "spinUplinkBuffering").Value;
-                    nameIndex = Field<ComboBox>(d, "cmbNumBase").SelectedIndex;
-                    Field<NumericUpDown>(d, "spinUplinkBuffering").Value = 12;
-                    Field<ComboBox>(d, "cmbNumBase").SelectedIndex = 2;
-                    Field<CheckBox>(d, "chkSkipWarningonDelete").Checked = !skip;
-                    Field<Button>(d, "btnOK").PerformClick();
+                    pages = TestEnv.Field<NumericUpDown>(d, "spinUplinkBuffering").Value;
+                    nameIndex = TestEnv.Field<ComboBox>(d, "cmbNumBase").SelectedIndex;
+                    TestEnv.Field<NumericUpDown>(d, "spinUplinkBuffering").Value = 12;
+                    TestEnv.Field<ComboBox>(d, "cmbNumBase").SelectedIndex = 2;
+                    TestEnv.Field<CheckBox>(d, "chkSkipWarningonDelete").Checked = !skip;
+                    TestEnv.Field<Button>(d, "btnOK").PerformClick();
                 });
                 int messages = TestEnv.Messages.Count;
                 Click(f, "menuCustomize");
@@ -117,10 +112,10 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 int nameIndex = -1;
                 TestEnv.OnNextDialog<GeneralSettingsForm>(d =>
                 {
-                    nameIndex = Field<ComboBox>(d, "cmbNumBase").SelectedIndex;
-                    Field<NumericUpDown>(d, "spinUplinkBuffering").Value = 30;
-                    Field<ComboBox>(d, "cmbNumBase").SelectedIndex = 1;
-                    Field<Button>(d, "btnCancel").PerformClick();
+                    nameIndex = TestEnv.Field<ComboBox>(d, "cmbNumBase").SelectedIndex;
+                    TestEnv.Field<NumericUpDown>(d, "spinUplinkBuffering").Value = 30;
+                    TestEnv.Field<ComboBox>(d, "cmbNumBase").SelectedIndex = 1;
+                    TestEnv.Field<Button>(d, "btnCancel").PerformClick();
                 });
                 Click(f, "menuCustomize");
                 Assert.Equal(4, nameIndex);
@@ -132,8 +127,8 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
 
                 TestEnv.OnNextDialog<GeneralSettingsForm>(d =>
                 {
-                    Field<NumericUpDown>(d, "spinUplinkBuffering").Value = 8;
-                    Field<Button>(d, "btnOK").PerformClick();
+                    TestEnv.Field<NumericUpDown>(d, "spinUplinkBuffering").Value = 8;
+                    TestEnv.Field<Button>(d, "btnOK").PerformClick();
                 });
                 int messages = TestEnv.Messages.Count;
                 Click(f, "menuCustomize");
@@ -155,14 +150,14 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             f.Show();
             try
             {
-                Assert.True(Field<MenuItem>(f, "menuSntpClient").Visible);
+                Assert.True(TestEnv.Field<MenuItem>(f, "menuSntpClient").Visible);
                 string[] shown = null;
                 TestEnv.OnNextDialog<SntpClientConfigForm>(d =>
                 {
-                    var servers = Field<TextBox>(d, "txtServers");
+                    var servers = TestEnv.Field<TextBox>(d, "txtServers");
                     shown = servers.Lines;
                     servers.Lines = new[] { " ntp1.site.test ", "", "::1", "TIME_SRV" };
-                    Field<Button>(d, "btnOK").PerformClick();
+                    TestEnv.Field<Button>(d, "btnOK").PerformClick();
                 });
                 Click(f, "menuSntpClient");
                 Assert.Equal(SeedServers, shown);
@@ -187,10 +182,10 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 int messages = TestEnv.Messages.Count;
                 TestEnv.OnNextDialog<SntpClientConfigForm>(d =>
                 {
-                    Field<TextBox>(d, "txtServers").Lines = new[] { "ntp1.site.test", "bad host" };
-                    Field<Button>(d, "btnOK").PerformClick();
+                    TestEnv.Field<TextBox>(d, "txtServers").Lines = new[] { "ntp1.site.test", "bad host" };
+                    TestEnv.Field<Button>(d, "btnOK").PerformClick();
                     stayedOpen = d.Visible && d.DialogResult == DialogResult.None;
-                    Field<Button>(d, "btnCancel").PerformClick();
+                    TestEnv.Field<Button>(d, "btnCancel").PerformClick();
                 });
                 Click(f, "menuSntpClient");
                 Assert.True(stayedOpen);
@@ -212,12 +207,12 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             f.Show();
             try
             {
-                var helpProvider = Field<HelpProvider>(f, "helpProvider");
+                var helpProvider = TestEnv.Field<HelpProvider>(f, "helpProvider");
                 Assert.Equal("Using_the_LonWorks_Interfaces_Application.htm", helpProvider.GetHelpKeyword(f));
                 Assert.Equal(HelpNavigator.Topic, helpProvider.GetHelpNavigator(f));
                 Assert.EndsWith(LonWorksInterfaces.HELP_FILENAME, LonWorksInterfaces.HelpFile);
                 int messages = TestEnv.Messages.Count;
-                Assert.Equal(Shortcut.F1, Field<MenuItem>(f, "menuHelpTopics").Shortcut);
+                Assert.Equal(Shortcut.F1, TestEnv.Field<MenuItem>(f, "menuHelpTopics").Shortcut);
                 Click(f, "menuHelpTopics");
 
                 var button = new CancelEventArgs();
