@@ -403,6 +403,9 @@ namespace Garmetec.OpenLDV.ControlPanel
             // Each value is copied with its original kind, so DWORDs stay DWORDs.
             newDeviceRegKey.SetValue(valueName, deviceRegKey.GetValue(valueName), deviceRegKey.GetValueKind(valueName));
           }
+          // The stored name follows, since the registry may fold the case of the key's name.
+          if (deviceRegKey.GetValue(KEY_NAME) != null)
+            newDeviceRegKey.SetValue(KEY_NAME, newName);
 
           foreach (string subKeyName in deviceRegKey.GetSubKeyNames())
           {

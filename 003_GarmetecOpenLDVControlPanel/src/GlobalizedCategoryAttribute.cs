@@ -5,7 +5,8 @@ namespace Garmetec.OpenLDV.ControlPanel
 {
     /// <summary>
     /// A property grid category named by a resource key. The grid sorts categories by name, so
-    /// each name gets one leading tab per place it must move up: a lower order comes first.
+    /// each name gets one leading zero-width space per place it must move up: a lower order comes
+    /// first. (A tab would sort the same, but Mono draws it as a wide gap.)
     /// </summary>
     [AttributeUsage(AttributeTargets.Property)]
     internal class GlobalizedCategoryAttribute : CategoryAttribute
@@ -23,7 +24,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         protected override string GetLocalizedString(string value)
         {
             string name = LonWorksInterfaces.RM.GetString(value) ?? value;
-            return new string('\t', Math.Max(0, MaxOrder - order)) + name;
+            return new string(GlobalizedObject.SortMark, Math.Max(0, MaxOrder - order)) + name;
         }
     }
 }

@@ -12,6 +12,11 @@ namespace Garmetec.OpenLDV.ControlPanel
     internal class GlobalizedObject : ICustomTypeDescriptor
     {
         /// <summary>
+        /// A zero-width space: it orders the names that the grid sorts, and is not seen.
+        /// </summary>
+        public const char SortMark = '\u200B';
+
+        /// <summary>
         /// Property names in display order; null keeps the declared order.
         /// </summary>
         public virtual string[] GetSortOrder()
@@ -21,13 +26,20 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            PropertyDescriptor[] globalized = TypeDescriptor.GetProperties(this, attributes, true)
-                .Cast<PropertyDescriptor>()
-                .Select(λ => (PropertyDescriptor) new GlobalizedPropertyDescriptor(λ))
-                .ToArray();
-            var properties = new PropertyDescriptorCollection(globalized);
+            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(this, attributes, true);
             string[] sortOrder = GetSortOrder();
-            return sortOrder == null ? properties : properties.Sort(sortOrder);
+            if (sortOrder != null)
+            {
+                properties = properties.Sort(sortOrder);
+            }
+
+            // Mono's grid lists the rows of a category sorted by their names, so each name gets one
+            // leading SortMark per place it must move up.
+            PropertyDescriptor[] globalized = properties
+                .Cast<PropertyDescriptor>()
+                .Select((λ, index) => (PropertyDescriptor) new GlobalizedPropertyDescriptor(λ, properties.Count - index))
+                .ToArray();
+            return new PropertyDescriptorCollection(globalized);
         }
 
         public PropertyDescriptorCollection GetProperties()
@@ -52,16 +64,18 @@ namespace Garmetec.OpenLDV.ControlPanel
         private class GlobalizedPropertyDescriptor : PropertyDescriptor
         {
             private readonly PropertyDescriptor basePropertyDescriptor;
+            private readonly string sortPrefix;
 
-            public GlobalizedPropertyDescriptor(PropertyDescriptor basePropertyDescriptor)
+            public GlobalizedPropertyDescriptor(PropertyDescriptor basePropertyDescriptor, int rank)
                 : base(basePropertyDescriptor)
             {
                 this.basePropertyDescriptor = basePropertyDescriptor;
+                sortPrefix = new string(SortMark, rank);
             }
 
             public override string DisplayName
             {
-                get { return LonWorksInterfaces.RM.GetString(Name) ?? basePropertyDescriptor.DisplayName; }
+                get { return sortPrefix + (LonWorksInterfaces.RM.GetString(Name) ?? basePropertyDescriptor.DisplayName); }
             }
 
             public override string Description
