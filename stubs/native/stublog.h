@@ -2,6 +2,8 @@
    as the library's last call, which StubLastCall returns. */
 #ifndef STUBLOG_H
 #define STUBLOG_H
-void stub_log(const char *format, ...);
+/* Hidden, so that each library logs into its own buffer: an exported stub_log of the library loaded
+   first would take the calls of all the others. */
+__attribute__((visibility("hidden"))) void stub_log(const char *format, ...);
 const char *StubLastCall(void);
 #endif
