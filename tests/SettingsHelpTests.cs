@@ -100,15 +100,17 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         [Fact]
         public void OptionsCancelWritesNothingAndUnchangedNameBaseNeedsNoReboot()
         {
-            using (RegistryKey key = DriverParameters())
-            {
-                key.SetValue("L7Pages", 20, RegistryValueKind.DWord);
-                key.SetValue("NameIndex", 4, RegistryValueKind.DWord);
-            }
             var f = new LonWorksInterfaces();
             f.Show();
             try
             {
+                // Set after the start: the cards' names follow NameIndex, and the driver stand-in
+                // knows LON1 only.
+                using (RegistryKey key = DriverParameters())
+                {
+                    key.SetValue("L7Pages", 20, RegistryValueKind.DWord);
+                    key.SetValue("NameIndex", 4, RegistryValueKind.DWord);
+                }
                 int nameIndex = -1;
                 TestEnv.OnNextDialog<GeneralSettingsForm>(d =>
                 {
