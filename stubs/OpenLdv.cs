@@ -38,6 +38,15 @@ namespace Garmetec.OpenLDV
         [Description("The network interface is not attached")]
         LDV_NOT_ATTACHED = 7,
 
+        [Description("Every input and output queue needs at least one buffer")]
+        LDV_INVALID_BUF_COUNT = 8,
+
+        [Description("A buffer is smaller than 34 bytes, the smallest that holds a message")]
+        LDV_INVALID_BUF_LEN = 9,
+
+        [Description("The buffers need more memory than the network interface has on chip")]
+        LDV_BUFFER_MEMORY_EXCEEDED = 10,
+
         [Description("The application buffer sizes do not match; the larger size is used")]
         LDV_WARNING_APP_BUFFER_SIZE_MISMATCH = 100,
     }
