@@ -4,12 +4,13 @@ using Microsoft.Win32;
 namespace Garmetec.OpenLDV.ControlPanel
 {
     /// <summary>
-    /// A USB network interface: its definition, and the configuration that ReadData reads from
-    /// the device through the OpenLDV driver.
+    /// A USB ("Ulta") network interface, known by its serial number.
     /// </summary>
-    internal sealed class UltaDataConfig : DevInterfaceDataConfig
+    internal sealed class UltaDataConfig : UsbDeviceDataConfig
     {
         private const string KEY_SERIAL_NUMBER = "Serial Number";
+
+        private readonly string serialNumber;
 
         public static UltaDataConfig Find(string name)
         {
@@ -23,67 +24,13 @@ namespace Garmetec.OpenLDV.ControlPanel
             // device is detached.
             using (RegistryKey key = OpenMyDeviceKey(false))
             {
-                SerialNumber = Convert.ToString(key.GetValue(KEY_SERIAL_NUMBER, string.Empty));
+                serialNumber = Convert.ToString(key.GetValue(KEY_SERIAL_NUMBER, string.Empty));
             }
         }
 
-        public string SerialNumber { get; private set; }
-
-        /// <summary>
-        /// The transceiver that the device reports.
-        /// </summary>
-        public LdvTransceiverId DeviceTransceiverId { get; private set; }
-
-        public BufferConfig Buffers { get; private set; }
-
-        /// <summary>
-        /// The device's on-chip buffer memory in bytes.
-        /// </summary>
-        public ushort BufferMemory { get; private set; }
-
-        /// <summary>
-        /// Reads the device's configuration; false when the device cannot be read (detached or in
-        /// use).
-        /// </summary>
-        public bool ReadData()
+        public string SerialNumber
         {
-            LdvDeviceConfig config;
-            LdvCode code = LdvInterface.ReadDeviceConfig(Name, out config);
-            if (code != LdvCode.LDV_OK)
-            {
-                LdvLog.Trace(LdvLogType.Error, "Failed to read the \"{0}\" USB interface.  Error: {1} ({1:D})", Name, code);
-                return false;
-            }
-
-            SerialNumber = config.SerialNumber;
-            DeviceTransceiverId = config.TransId;
-            Buffers = config.Buffers;
-            BufferMemory = config.BufferMemory;
-            return true;
-        }
-
-        /// <summary>
-        /// Checks a buffer configuration against this device; memoryRequired is set also when it
-        /// does not fit.
-        /// </summary>
-        public LdvCode ValidateBuffers(ref BufferConfig bufferConfig, out ushort memoryRequired)
-        {
-            return LdvInterface.ValidateBufferConfig(Name, ref bufferConfig, out memoryRequired);
-        }
-
-        /// <summary>
-        /// Writes the buffer configuration to the device and reads back what it keeps.
-        /// </summary>
-        public LdvCode WriteBuffers(BufferConfig bufferConfig)
-        {
-            LdvCode code = LdvInterface.WriteBufferConfig(Name, bufferConfig);
-            ReadData();
-            return code;
-        }
-
-        public LdvCode RepairBuffers()
-        {
-            return LdvInterface.RepairBufferConfig(Name);
+            get { return DeviceConfig != null ? DeviceConfig.SerialNumber : serialNumber; }
         }
     }
 }

@@ -143,13 +143,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         [System.Reflection.Obfuscation(Exclude = true)]
         public ushort USB_RequiredMemory
         {
-            get
-            {
-                BufferConfig buffers = UltaData.Buffers.Clone();
-                ushort memoryRequired;
-                UltaData.ValidateBuffers(ref buffers, out memoryRequired);
-                return memoryRequired;
-            }
+            get { return UltaData.RequiredMemory; }
         }
 
         /// <summary>
