@@ -16,6 +16,10 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             return true;
         }
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
     }
 
     internal class U60BufferInputConverter : U60BufferConverter
