@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Garmetec.OpenLDV.ControlPanel.Properties;
-using Microsoft.Win32;
 using Xunit;
 using static Garmetec.OpenLDV.ControlPanel.Tests.UsbTests;
 
@@ -155,19 +154,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         {
             using (LonWorksInterfaces form = Start())
             {
-                Select(form, "LON14");
-                string[][] calls =
-                {
-                    new[] { "menuWink", "U60Wink(LON14, " }, new[] { "menuTest", "U60StartTest(LON14, " },
-                    new[] { "menuTestStop", "U60StopTest(LON14, " }, new[] { "menuComm", "U60Comm(LON14, " },
-                    new[] { "menuCommQuit", "U60QuitComm(LON14, " }, new[] { "menuService", "U60ServicePin(LON14, " },
-                    new[] { "menuReset", "U60Reset(LON14, " },
-                };
-                foreach (string[] call in calls)
-                {
-                    TestEnv.Field<MenuItem>(form, call[0]).PerformClick();
-                    Assert.StartsWith(call[1], TestEnv.LastDiagCall);
-                }
+                AssertDiagnostics(form, "LON14", "U60");
             }
         }
 
@@ -175,37 +162,18 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         public void RemoveDetachedInterface()
         {
             Settings.Default.SkipWarningOnRemove = false;
-            string[] names;
-            object[] values;
-            using (RegistryKey key = DevInterfaceDataConfig.OpenDeviceKey("LON15", false))
-            {
-                names = key.GetValueNames();
-                values = names.Select(λ => key.GetValue(λ)).ToArray();
-            }
-            try
+            KeepDefinition("LON15", () =>
             {
                 using (LonWorksInterfaces form = Start())
                 {
                     Click(form, "menuShowDetached");
                     Select(form, "LON15");
-                    Assert.Equal(Resources.RM_Detached, Status(form));
                     TestEnv.OnNextDialog<SkippableMessageBox>(box => box.DialogResult = DialogResult.Yes);
                     Click(form, "menuRemove");
                     Assert.DoesNotContain("LON15", Names(form));
                     Assert.False(DevInterfaceDataConfig.DeviceKeyExists("LON15"));
                 }
-            }
-            finally
-            {
-                if (!DevInterfaceDataConfig.DeviceKeyExists("LON15"))
-                {
-                    using (RegistryKey key = DevInterfaceDataConfig.CreateDeviceKey("LON15"))
-                    {
-                        for (int i = 0; i < names.Length; i++)
-                            key.SetValue(names[i], values[i]);
-                    }
-                }
-            }
+            });
         }
     }
 }

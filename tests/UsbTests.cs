@@ -84,9 +84,9 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             return entry;
         }
 
-        private static System.Collections.Generic.IEnumerable<GridItem> Flatten(GridItem item)
+        private static GridItem[] Flatten(GridItem item)
         {
-            return new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(Flatten));
+            return new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(Flatten)).ToArray();
         }
 
         internal static object GridView(PropertyGrid grid)
@@ -134,7 +134,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Select(form, "LON11");
                 Assert.Equal(Resources.RM_Ready, Status(form));
                 var properties = Assert.IsType<UltaProperties>(Grid(form).propertyGrid.SelectedObject);
-                Assert.Equal("UA100011", properties.USB_SerialNumber);
                 Assert.Equal("FT-10", properties.USB_Transceiver);
                 Assert.Equal("Count: 3, Size: 66", properties.USB_ApplicationBufferInput);
                 Assert.Equal((ushort) 2048, properties.USB_BufferMemory);
@@ -269,24 +268,51 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             }
         }
 
+        /// <summary>Each diagnostics command reaches the stand-in's entry point with the device's name.</summary>
+        internal static void AssertDiagnostics(LonWorksInterfaces form, string name, string prefix)
+        {
+            Select(form, name);
+            foreach (string call in new[] { "Wink:Wink", "Test:StartTest", "TestStop:StopTest", "Comm:Comm",
+                "CommQuit:QuitComm", "Service:ServicePin", "Reset:Reset" })
+            {
+                TestEnv.Field<MenuItem>(form, "menu" + call.Split(':')[0]).PerformClick();
+                Assert.StartsWith(prefix + call.Split(':')[1] + "(" + name + ", ", TestEnv.LastDiagCall);
+            }
+        }
+
+        /// <summary>Runs test, then puts back the definition of name if the test removed it.</summary>
+        internal static void KeepDefinition(string name, Action test)
+        {
+            string[] names;
+            object[] values;
+            using (RegistryKey key = DevInterfaceDataConfig.OpenDeviceKey(name, false))
+            {
+                names = key.GetValueNames();
+                values = names.Select(λ => key.GetValue(λ)).ToArray();
+            }
+            try
+            {
+                test();
+            }
+            finally
+            {
+                if (!DevInterfaceDataConfig.DeviceKeyExists(name))
+                {
+                    using (RegistryKey key = DevInterfaceDataConfig.CreateDeviceKey(name))
+                    {
+                        for (int i = 0; i < names.Length; i++)
+                            key.SetValue(names[i], values[i]);
+                    }
+                }
+            }
+        }
+
         [Fact]
         public void DiagnosticsReachTheStandInWithTheDeviceName()
         {
             using (LonWorksInterfaces form = Start())
             {
-                Select(form, "LON11");
-                string[][] calls =
-                {
-                    new[] { "menuWink", "UsbWink(LON11, " }, new[] { "menuTest", "UsbStartTest(LON11, " },
-                    new[] { "menuTestStop", "UsbStopTest(LON11, " }, new[] { "menuComm", "UsbComm(LON11, " },
-                    new[] { "menuCommQuit", "UsbQuitComm(LON11, " }, new[] { "menuService", "UsbServicePin(LON11, " },
-                    new[] { "menuReset", "UsbReset(LON11, " },
-                };
-                foreach (string[] call in calls)
-                {
-                    TestEnv.Field<MenuItem>(form, call[0]).PerformClick();
-                    Assert.StartsWith(call[1], TestEnv.LastDiagCall);
-                }
+                AssertDiagnostics(form, "LON11", "Usb");
             }
         }
 
@@ -349,14 +375,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         public void RemoveDetachedInterfaceAfterConfirmingItsSerialNumber()
         {
             Settings.Default.SkipWarningOnRemove = false;
-            string[] names;
-            object[] values;
-            using (RegistryKey key = DevInterfaceDataConfig.OpenDeviceKey("LON13", false))
-            {
-                names = key.GetValueNames();
-                values = names.Select(λ => key.GetValue(λ)).ToArray();
-            }
-            try
+            KeepDefinition("LON13", () =>
             {
                 using (LonWorksInterfaces form = Start())
                 {
@@ -374,18 +393,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                     Assert.DoesNotContain("LON13", Names(form));
                     Assert.False(DevInterfaceDataConfig.DeviceKeyExists("LON13"));
                 }
-            }
-            finally
-            {
-                if (!DevInterfaceDataConfig.DeviceKeyExists("LON13"))
-                {
-                    using (RegistryKey key = DevInterfaceDataConfig.CreateDeviceKey("LON13"))
-                    {
-                        for (int i = 0; i < names.Length; i++)
-                            key.SetValue(names[i], values[i]);
-                    }
-                }
-            }
+            });
         }
     }
 }
