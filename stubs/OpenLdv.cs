@@ -109,6 +109,12 @@ namespace Garmetec.OpenLDV
         public static LdvCode GetDeviceInfo(string name, out LdvDeviceInfo info)
         {
             info = null;
+            if (!DevInterfaceDataConfig.DeviceKeyExists(name))
+            {
+                // A card may still stand under the name of an earlier name base.
+                NameCards();
+            }
+
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(DEVICES_REGISTRY_KEY + name))
             {
                 if (key == null)

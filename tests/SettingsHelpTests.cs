@@ -88,6 +88,14 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 }
                 Assert.Contains("re-boot", TestEnv.Messages.Skip(messages).Single());
                 Assert.Equal(!skip, Settings.Default.SkipWarningOnRemove);
+
+                // The next start names the first card after the new name base.
+                using (var next = new LonWorksInterfaces())
+                {
+                    next.Show();
+                    var pane = TestEnv.Field<LonWorksInterfacesPane>(next, "lonWorksInterfacesPane");
+                    Assert.True(pane.interfacesList.Items.ContainsKey("LON3"));
+                }
             }
             finally
             {
@@ -104,8 +112,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             f.Show();
             try
             {
-                // Set after the start: the cards' names follow NameIndex, and the driver stand-in
-                // knows LON1 only.
                 using (RegistryKey key = DriverParameters())
                 {
                     key.SetValue("L7Pages", 20, RegistryValueKind.DWord);
