@@ -146,6 +146,34 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         }
 
         [Fact]
+        public void AuthenticationWritesTheKeyOrThePhraseWithItsMd5Key()
+        {
+            Open();
+            Add("ip852-auth", "127.0.0.9", "1709");
+            AuthenticationOption auth = Grid.IP852_Authentication;
+
+            auth.AuthenticationString = "00:11:22:33:44:55:66:77:88:99:aa:bb:cc:dd:ee:ff";
+            Assert.Equal("00112233445566778899AABBCCDDEEFF", Stored("ip852-auth", "AuthenticationKey"));
+            auth.AuthenticationString = "no key";
+            Assert.Equal(Resources.RM_InvalidAuthKey, TestEnv.Messages.Last());
+
+            const string phrase = "a phrase of 16 chars or more";
+            auth.AuthenticationType = AuthenticationOption.SECRET_PHRASE;
+            auth.AuthenticationString = phrase;
+            Assert.Equal(phrase, Stored("ip852-auth", "SharedSecret"));
+            Assert.Equal(AuthenticationOption.CreateMD5String(phrase), Stored("ip852-auth", "AuthenticationKey"));
+
+            // The stored phrase tells the type after a restart; MD5 mode drops the stored phrase.
+            form.Close();
+            Open();
+            Select("ip852-auth");
+            auth = Grid.IP852_Authentication;
+            Assert.Equal(AuthenticationOption.SECRET_PHRASE, auth.AuthenticationType);
+            auth.AuthenticationType = AuthenticationOption.MD5_KEY;
+            Assert.Null(Stored("ip852-auth", "SharedSecret"));
+        }
+
+        [Fact]
         public void Job3_RestartListsItAgainWithTheSameValues_AndWarnsOfAnInvalidStoredAddress()
         {
             Open();
