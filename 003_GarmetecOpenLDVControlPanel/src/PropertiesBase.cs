@@ -8,13 +8,13 @@ namespace Garmetec.OpenLDV.ControlPanel
     /// </summary>
     internal abstract class PropertiesBase : GlobalizedObject, INotifyPropertyChanged
     {
-        protected readonly DevInterfaceInfo devInfo;
-
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// Each subclass keeps its own typed device information.
+        /// </summary>
         protected PropertiesBase(DevInterfaceInfo devInfo)
         {
-            this.devInfo = devInfo;
         }
 
         protected void OnPropertyChanged(string propertyName)
