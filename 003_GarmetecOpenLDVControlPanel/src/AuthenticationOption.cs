@@ -34,15 +34,15 @@ namespace Garmetec.OpenLDV.ControlPanel
         [System.Reflection.Obfuscation(Exclude = true)]
         public string AuthenticationType
         {
-            get { return AuthType == LdvAuthenticationType.SecretPhrase ? SECRET_PHRASE : MD5_KEY; }
+            get { return Data.AuthType == LdvAuthenticationType.SecretPhrase ? SECRET_PHRASE : MD5_KEY; }
             set
             {
                 try
                 {
                     if (value == MD5_KEY)
-                        AuthType = LdvAuthenticationType.Md5Key;
+                        Data.AuthType = LdvAuthenticationType.Md5Key;
                     else if (value == SECRET_PHRASE)
-                        AuthType = LdvAuthenticationType.SecretPhrase;
+                        Data.AuthType = LdvAuthenticationType.SecretPhrase;
                     else
                         throw new ArgumentException(string.Format(
                             "The authentication type must be \"{0}\" or \"{1}\".", MD5_KEY, SECRET_PHRASE));
@@ -61,15 +61,15 @@ namespace Garmetec.OpenLDV.ControlPanel
         [System.Reflection.Obfuscation(Exclude = true)]
         public string AuthenticationString
         {
-            get { return AuthType == LdvAuthenticationType.SecretPhrase ? SecretPhrase : AuthKey; }
+            get { return Data.AuthType == LdvAuthenticationType.SecretPhrase ? Data.SecretPhrase : Data.AuthKey; }
             set
             {
                 try
                 {
-                    if (AuthType == LdvAuthenticationType.SecretPhrase)
-                        SecretPhrase = value;
+                    if (Data.AuthType == LdvAuthenticationType.SecretPhrase)
+                        Data.SecretPhrase = value;
                     else
-                        AuthKey = value;
+                        Data.AuthKey = value;
                 }
                 catch (Exception ex)
                 {
@@ -90,58 +90,16 @@ namespace Garmetec.OpenLDV.ControlPanel
             }
         }
 
-        #region Owner's data config
-
-        private RniDataConfig RniData
+        /// <summary>
+        /// The data config of the RNI or IP-852 interface that the owner shows.
+        /// </summary>
+        private AuthenticatedDataConfig Data
         {
             get
             {
                 var rni = owner as RniBaseProperties;
-                return rni != null ? rni.RniDataConfig : null;
+                return rni != null ? (AuthenticatedDataConfig) rni.RniDataConfig : ((Ip852Properties) owner).Ip852DataConfig;
             }
         }
-
-        private Ip852DataConfig Ip852Data
-        {
-            get { return ((Ip852Properties) owner).Ip852DataConfig; }
-        }
-
-        private LdvAuthenticationType AuthType
-        {
-            get { return RniData != null ? RniData.AuthType : Ip852Data.AuthType; }
-            set
-            {
-                if (RniData != null)
-                    RniData.AuthType = value;
-                else
-                    Ip852Data.AuthType = value;
-            }
-        }
-
-        private string AuthKey
-        {
-            get { return RniData != null ? RniData.AuthKey : Ip852Data.AuthKey; }
-            set
-            {
-                if (RniData != null)
-                    RniData.AuthKey = value;
-                else
-                    Ip852Data.AuthKey = value;
-            }
-        }
-
-        private string SecretPhrase
-        {
-            get { return RniData != null ? RniData.SecretPhrase : Ip852Data.SecretPhrase; }
-            set
-            {
-                if (RniData != null)
-                    RniData.SecretPhrase = value;
-                else
-                    Ip852Data.SecretPhrase = value;
-            }
-        }
-
-        #endregion
     }
 }

@@ -10,12 +10,11 @@ namespace Garmetec.OpenLDV.ControlPanel
     /// Registry-backed settings for one IP-852 interface of this PC. Each setter writes to the
     /// device key before it updates the cached field.
     /// </summary>
-    internal sealed class Ip852DataConfig : DevInterfaceDataConfig
+    internal sealed class Ip852DataConfig : AuthenticatedDataConfig
     {
         private const string KEY_ADDRESS          = "IpAddress";
         private const string KEY_PORT             = "IpPort";
         private const string KEY_AUTH_KEY         = "AuthenticationKey";
-        private const string KEY_SECRET_PHRASE    = "SharedSecret";
         private const string KEY_CHANNEL_TIMING   = "ChannelTiming";
         public  const string DEFAULT_DESC         = "IP-852 Interface";
         /// <summary>
@@ -27,9 +26,6 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         private string address;
         private ushort port;
-        private string authKey = DEFAULT_AUTH_KEY;
-        private LdvAuthenticationType authType;
-        private string secretPhrase;
         private ushort channelTiming;
 
         public static Ip852DataConfig Create(string name, string address, ushort port)
@@ -54,13 +50,15 @@ namespace Garmetec.OpenLDV.ControlPanel
             Port = port;
         }
 
+        protected override string AuthKeyValueName { get { return KEY_AUTH_KEY; } }
+
         public static Ip852DataConfig Find(string name)
         {
             return new Ip852DataConfig(name);
         }
 
         private Ip852DataConfig(string name)
-            : base(name)
+            : base(name, DEFAULT_AUTH_KEY)
         {
             // The stored address is taken as it is: an invalid one is shown with a warning when
             // the interface is selected.
@@ -68,19 +66,11 @@ namespace Garmetec.OpenLDV.ControlPanel
             {
                 address       = Convert.ToString(key.GetValue(KEY_ADDRESS, string.Empty));
                 port          = Convert.ToUInt16(key.GetValue(KEY_PORT, DEFAULT_PORT));
-                authKey       = Convert.ToString(key.GetValue(KEY_AUTH_KEY, DEFAULT_AUTH_KEY));
-                secretPhrase  = Convert.ToString(key.GetValue(KEY_SECRET_PHRASE));
                 channelTiming = Convert.ToUInt16(key.GetValue(KEY_CHANNEL_TIMING, 0));
             }
 
             if (string.IsNullOrEmpty(description))
                 Description = DEFAULT_DESC;
-
-            // A stored secret phrase implies secret-phrase mode. With no phrase the mode is MD5
-            // key.
-            authType = string.IsNullOrEmpty(secretPhrase)
-                ? LdvAuthenticationType.Md5Key
-                : LdvAuthenticationType.SecretPhrase;
         }
 
         /// <summary>
@@ -173,103 +163,6 @@ namespace Garmetec.OpenLDV.ControlPanel
                 channelTiming = value;
                 NotifyPropertyChanged("ChannelTiming");
             }
-        }
-
-        public LdvAuthenticationType AuthType
-        {
-            get { return authType; }
-            set
-            {
-                if (authType == value) return;
-                switch (value)
-                {
-                    case LdvAuthenticationType.Md5Key:
-                        // Deleting the stored phrase is how MD5 mode is recorded. The cached
-                        // phrase is kept so that switching back can restore it.
-                        SetSecretPhrase(null);
-                        break;
-                    case LdvAuthenticationType.SecretPhrase:
-                        SetSecretPhrase(secretPhrase);
-                        SetAuthKey(string.IsNullOrEmpty(secretPhrase)
-                            ? DEFAULT_AUTH_KEY
-                            : AuthenticationOption.CreateMD5String(secretPhrase));
-                        break;
-                    default:
-                        throw new ArgumentException("AuthType", "Unhandled authentication type!");
-                }
-                authType = value;
-                NotifyPropertyChanged("AuthType");
-            }
-        }
-
-        public string AuthKey
-        {
-            get { return authKey; }
-            set
-            {
-                if (value == null) throw new ArgumentNullException("AuthKey", "Value cannot be null.");
-                NormalizeAuthKey(ref value);
-                if (!IsValidMD5AuthenticationKey(value))
-                    throw new ArgumentException(RM.GetString("RM_InvalidAuthKey"));
-
-                if (authKey == value) return;
-                SetAuthKey(value);
-                NotifyPropertyChanged("AuthKey");
-            }
-        }
-
-        private void SetAuthKey(string authKey)
-        {
-            using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
-            {
-                key.SetValue(KEY_AUTH_KEY, authKey);
-            }
-            this.authKey = authKey;
-        }
-
-        public string SecretPhrase
-        {
-            get { return secretPhrase; }
-            set
-            {
-                if (value == null) throw new ArgumentNullException("SecretPhrase", "Value cannot be null.");
-
-                if (!string.IsNullOrEmpty(value))
-                {
-                    if (value.Length < 16 || value.Length > 63)
-                        throw new ArgumentOutOfRangeException("SecretPhrase",
-                            "The secret phrase must be empty, or between 16 and 63 characters in length.");
-                }
-
-                if (secretPhrase == value) return;
-                SetSecretPhrase(value);
-                // Setting a phrase always overwrites the auth key with its MD5 string, so the two
-                // stay in step.
-                SetAuthKey(value.Length == 0
-                    ? DEFAULT_AUTH_KEY
-                    : AuthenticationOption.CreateMD5String(value));
-                NotifyPropertyChanged("SecretPhrase");
-            }
-        }
-
-        private void SetSecretPhrase(string secretPhrase)
-        {
-            using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
-            {
-                if (secretPhrase == null)
-                {
-                    // AuthType == LdvAuthenticationType.Md5Key, so disable secret-phrase
-                    key.DeleteValue(KEY_SECRET_PHRASE, false);
-                }
-                else
-                {
-                    key.SetValue(KEY_SECRET_PHRASE, secretPhrase);
-                }
-            }
-
-            // Remember the secret phrase value even when AuthType == LdvAuthenticationType.Md5Key
-            if (secretPhrase != null)
-                this.secretPhrase = secretPhrase;
         }
     }
 }

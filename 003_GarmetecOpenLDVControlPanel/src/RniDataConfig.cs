@@ -12,7 +12,7 @@ namespace Garmetec.OpenLDV.ControlPanel
     /// X.&lt;profile&gt;.&lt;downlink key&gt;, and each setter writes to the device key before it
     /// updates the cached field.
     /// </summary>
-    internal sealed class RniDataConfig : DevInterfaceDataConfig
+    internal sealed class RniDataConfig : AuthenticatedDataConfig
     {
         public const string LDVX_LONWORKS_KEY     = "Software\\LonWorks";
         public const string LDVX_XDRIVER_KEY      = "Software\\LonWorks\\xDriver";
@@ -29,7 +29,6 @@ namespace Garmetec.OpenLDV.ControlPanel
         /// back to it.
         /// </summary>
         private const string KEY_AUTH_KEY_OLD     = "CurrentAuthenticationKey"; // For Win32 xDriver backward compatibility.
-        private const string KEY_SECRET_PHRASE    = "SharedSecret";
         public  const string DEFAULT_DESC_L5      = "xDriver Remote Network Interface";
         public  const string DEFAULT_DESC_PA      = "LonScanner Protocol Analyzer";
         public  const ushort DEFAULT_PORT_L5      = 1628;
@@ -55,9 +54,6 @@ namespace Garmetec.OpenLDV.ControlPanel
         private ushort port;
         private string uplinkKey = string.Empty;
         private string uplinkNetwork = string.Empty;
-        private string authKey = string.Empty;
-        private LdvAuthenticationType authType;
-        private string secretPhrase;
 
         private const string UPLINK_REGISTRY_KEY = @"SOFTWARE\LonWorks\xDriver\RNIs";
 
@@ -105,13 +101,15 @@ namespace Garmetec.OpenLDV.ControlPanel
             DeviceInfo = new LdvDeviceInfo { DriverId = ClassID, Caps = caps, CapsMask = DEFAULT_RNI_MASK };
         }
 
+        protected override string AuthKeyValueName { get { return KEY_AUTH_KEY; } }
+
         public static RniDataConfig Find(string name)
         {
             return new RniDataConfig(name);
         }
 
         private RniDataConfig(string name)
-            : base(name)
+            : base(name, string.Empty)
         {
             LdvDeviceInfo deviceInfo = DeviceInfo;
             // The PA bit is inside DEFAULT_RNI_MASK through the static caps, so an interface
@@ -129,8 +127,6 @@ namespace Garmetec.OpenLDV.ControlPanel
                     IsLonScanner ? DEFAULT_PORT_PA : DEFAULT_PORT_L5));
                 uplinkKey      = Convert.ToString(key.GetValue(KEY_UPLINK_KEY, string.Empty));
                 uplinkNetwork  = Convert.ToString(key.GetValue(KEY_UPLINK_NETWORK, string.Empty));
-                authKey        = Convert.ToString(key.GetValue(KEY_AUTH_KEY, string.Empty));
-                secretPhrase   = Convert.ToString(key.GetValue(KEY_SECRET_PHRASE));
 
                 // Validate the build-in xDriver MD5 authentication key.  This is used by the Win32
                 // xDriver for backward compatibility with older NodeBuilder Resource Files (NXF).
@@ -156,12 +152,6 @@ namespace Garmetec.OpenLDV.ControlPanel
             // written back once it is loaded.
             if (string.IsNullOrEmpty(description))
                 Description = IsLonScanner ? DEFAULT_DESC_PA : DEFAULT_DESC_L5;
-
-            // A stored secret phrase implies secret-phrase mode. With no phrase the mode is MD5
-            // key.
-            authType = string.IsNullOrEmpty(secretPhrase)
-                ? LdvAuthenticationType.Md5Key
-                : LdvAuthenticationType.SecretPhrase;
         }
 
         private static readonly string[] SEPARATORS = { "." };
@@ -296,109 +286,6 @@ namespace Garmetec.OpenLDV.ControlPanel
                 uplinkNetwork = value;
                 NotifyPropertyChanged("UplinkNetwork");
             }
-        }
-
-        public LdvAuthenticationType AuthType
-        {
-            get { return authType; }
-            set
-            {
-                if (authType == value) return;
-                switch (value)
-                {
-                    case LdvAuthenticationType.Md5Key:
-                        // Deleting the stored phrase is how MD5 mode is recorded. The cached
-                        // phrase is kept so that switching back can restore it.
-                        SetSecretPhrase(null);
-                        break;
-                    case LdvAuthenticationType.SecretPhrase:
-                        SetSecretPhrase(secretPhrase);
-                        // On switching back, the auth key is rebuilt from the remembered phrase,
-                        // or set to the default key when there is none.
-                        SetAuthKey(string.IsNullOrEmpty(secretPhrase)
-                            ? "00000000000000000000000000000000"
-                            : AuthenticationOption.CreateMD5String(secretPhrase));
-                        break;
-                    default:
-                        throw new ArgumentException("AuthType", "Unhandled authentication type!");
-                }
-                authType = value;
-                NotifyPropertyChanged("AuthType");
-            }
-        }
-
-        public string AuthKey
-        {
-            get { return authKey; }
-            set
-            {
-                if (value == null) throw new ArgumentNullException("AuthKey", "Value cannot be null.");
-                NormalizeAuthKey(ref value);
-                if (!IsValidMD5AuthenticationKey(value))
-                    throw new ArgumentException(RM.GetString("RM_InvalidAuthKey"));
-
-                if (authKey == value) return;
-                SetAuthKey(value);
-                NotifyPropertyChanged("AuthKey");
-            }
-        }
-
-        private void SetAuthKey(string authKey)
-        {
-            if (this.authKey == authKey) return;
-
-            using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
-            {
-                key.SetValue(KEY_AUTH_KEY, authKey);
-            }
-            this.authKey = authKey;
-        }
-
-        public string SecretPhrase
-        {
-            get { return secretPhrase; }
-            set
-            {
-                if (value == null) throw new ArgumentNullException("SecretPhrase", "Value cannot be null.");
-
-                if (!string.IsNullOrEmpty(value))
-                {
-                    // For example, 15 characters is rejected, 16 to 63 is accepted, and 64 is
-                    // rejected. An empty string clears the phrase and sets the default key.
-                    if (value.Length < 16 || value.Length > 63)
-                        throw new ArgumentOutOfRangeException("SecretPhrase",
-                            "The secret phrase must be empty, or between 16 and 63 characters in length.");
-                }
-
-                if (secretPhrase == value) return;
-                SetSecretPhrase(value);
-                // Setting a phrase always overwrites the auth key with its MD5 string, so the two
-                // stay in step.
-                SetAuthKey(value.Length == 0
-                    ? "00000000000000000000000000000000"
-                    : AuthenticationOption.CreateMD5String(value));
-                NotifyPropertyChanged("SecretPhrase");
-            }
-        }
-
-        private void SetSecretPhrase(string secretPhrase)
-        {
-            using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
-            {
-                if (secretPhrase == null)
-                {
-                    // AuthType == LdvAuthenticationType.Md5Key, so disable secret-phrase
-                    key.DeleteValue(KEY_SECRET_PHRASE, false);
-                }
-                else
-                {
-                    key.SetValue(KEY_SECRET_PHRASE, secretPhrase);
-                }
-            }
-
-            // Remember the secret phrase value even when AuthType == LdvAuthenticationType.Md5Key
-            if (secretPhrase != null)
-                this.secretPhrase = secretPhrase;
         }
 
         protected override void ValidateName(ref string name)
