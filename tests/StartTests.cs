@@ -76,8 +76,28 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             }
         }
 
-        [Fact]
-        public void ClosingSavesTheWindowStateForTheNextStart()
+        /// <summary>
+        /// Runs step in a domain of its own whose entry assembly is the program, as at a start, so
+        /// that the settings are read and saved under the program's own configuration. Main returns
+        /// at once there, since this domain holds the panel's mutex. Returns what step left in the
+        /// domain's data "result". The domain stays loaded: under Mono, unloading a domain that ran
+        /// Windows Forms ends the test process.
+        /// </summary>
+        private static string[] AtProgramStart(CrossAppDomainDelegate step)
+        {
+            string exe = typeof(LonWorksInterfaces).Assembly.Location;
+            AppDomain domain = AppDomain.CreateDomain("LonWorksInterfaces", null, new AppDomainSetup
+            {
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                ConfigurationFile = exe + ".config"
+            });
+            using (new Mutex(true, App.MutexName))
+                domain.ExecuteAssembly(exe);
+            domain.DoCallBack(step);
+            return (string[]) domain.GetData("result");
+        }
+
+        private static void ArrangeAndClose()
         {
             Settings.Default.FirstInvocation = false;
             using (var form = new LonWorksInterfaces())
@@ -85,22 +105,42 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 form.Show();
                 form.Location = new Point(33, 44);
                 form.Size = new Size(700, 520);
+                var pane = TestEnv.Field<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane");
+                pane.interfacesList.Items["LON14"].Selected = true;
+                pane.interfacesList.Width = 260;
+                Menu(form, "menuShowDiagnosticWindow").PerformClick();
+                TestEnv.Field<SplitContainer>(form, "splitContainer").SplitterDistance = 250;
                 Menu(form, "menuShowDetached").Checked = true;
                 Menu(form, "menuSortByName").PerformClick();
-                form.Close();
+                Settings.Default.SkipWarningOnRemove = true;
+                Menu(form, "menuExit").PerformClick();
             }
+        }
 
-            Assert.Equal(new Size(700, 520), Settings.Default.AppSize);
-            Assert.True(Settings.Default.ShowDetached);
-            Assert.True(Settings.Default.SortByName);
+        private static void StartAgain()
+        {
             using (var form = new LonWorksInterfaces())
             {
                 form.Show();
-                Assert.Equal(new Size(700, 520), form.Size);
-                Assert.Equal(new Point(33, 44), form.Location);
-                Assert.True(Menu(form, "menuShowDetached").Checked);
-                Assert.True(Menu(form, "menuSortByName").Checked);
+                var pane = TestEnv.Field<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane");
+                Menu(form, "menuShowDiagnosticWindow").PerformClick();
+                AppDomain.CurrentDomain.SetData("result", new[]
+                {
+                    form.Location + " " + form.Size, pane.interfacesList.SelectedItems[0].Text,
+                    pane.interfacesList.Width.ToString(),
+                    TestEnv.Field<SplitContainer>(form, "splitContainer").SplitterDistance.ToString(),
+                    Menu(form, "menuShowDetached").Checked + " " + Menu(form, "menuSortByName").Checked,
+                    Settings.Default.SkipWarningOnRemove.ToString()
+                });
             }
+        }
+
+        [Fact]
+        public void ClosingSavesTheWindowStateForTheNextStart()
+        {
+            AtProgramStart(ArrangeAndClose);
+            Assert.Equal(new[] { "{X=33,Y=44} {Width=700, Height=520}", "LON14", "260", "250", "True True", "True" },
+                AtProgramStart(StartAgain));
         }
 
         [Fact]

@@ -18,21 +18,20 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
     /// </summary>
     internal static class TestEnv
     {
-        public static readonly string RegistryPath;
-
-        static TestEnv()
-        {
-            RegistryPath = Path.Combine(Path.GetTempPath(), "lwi-registry-" + Guid.NewGuid().ToString("N"));
-            CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry"), RegistryPath);
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryPath);
-            Application.Idle += OnIdle;
-        }
+        private static string registryPath;
 
         /// <summary>
-        /// Call first in every test class, before anything touches the registry.
+        /// Call first in every test class, before anything touches the registry. The program's
+        /// domains of StartTests share the registry folder of the test domain.
         /// </summary>
         public static void Init()
         {
+            if (registryPath != null)
+                return;
+            registryPath = Path.Combine(Path.GetTempPath(), "lwi-registry-" + Guid.NewGuid().ToString("N"));
+            CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry"), registryPath);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registryPath);
+            Application.Idle += OnIdle;
         }
 
         private static void CopyDirectory(string from, string to)

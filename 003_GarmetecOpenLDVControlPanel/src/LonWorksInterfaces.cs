@@ -2985,7 +2985,6 @@ namespace Garmetec.OpenLDV.ControlPanel
 			// then are device notifications and the message sink registered, because both need the
 			// window handle.
 			base.OnLoad(e);
-			ShowDiagnosticWindow(false); //hide Diagnostic window when open up
 
 			ResizeDescriptionArea(this.lonWorksInterfacesPane.propertiesFormControl1.propertyGrid, 6);
 
@@ -3007,6 +3006,8 @@ namespace Garmetec.OpenLDV.ControlPanel
 				appSettings.FirstInvocation = false;
 			}
 			this.splitContainer.SplitterDistance = appSettings.DiagnosticSize;
+			// Under Mono a distance set while the pane is collapsed is lost, so it is hidden after.
+			ShowDiagnosticWindow(false); //hide Diagnostic window when open up
 
 			try
 			{
