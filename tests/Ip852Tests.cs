@@ -64,11 +64,16 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             TestEnv.Field<Button>(f, "btnOK").PerformClick();
         }
 
-        /// <summary>Interface > Add > IP-852 Interface..., answered with the given entries.</summary>
+        /// <summary>Interface > Add > IP-852 Interface..., answered with the given entries; closed if refused.</summary>
         private void Add(string name, string address, string port)
         {
             names.Add(name);
-            TestEnv.OnNextDialog<AddIp852Form>(f => Fill(f, name, address, port));
+            TestEnv.OnNextDialog<AddIp852Form>(f =>
+            {
+                Fill(f, name, address, port);
+                if (f.Ip852Info == null)
+                    f.DialogResult = DialogResult.Cancel;
+            });
             Click("menuAddIp852");
         }
 
@@ -88,13 +93,18 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         public void Job1_AddListsSelectsAndShowsTheInterface()
         {
             Open();
-            Add("ip852-add", "127.0.0.1", "1701");
+            Add("ip852-add", "127.0.0.1", "1628");
 
             Assert.Equal("ip852-add", List.SelectedItems[0].Text);
             Assert.Equal("127.0.0.1", Grid.IP852_IPAddress);
-            Assert.Equal(1701, Grid.IP852_Port);
+            Assert.Equal(1628, Grid.IP852_Port);
             Assert.Equal((int) LdvDriverId.LDV_DRIVERID_LWIP, Stored("ip852-add", "ClassID"));
             Assert.Equal("127.0.0.1", Stored("ip852-add", "IpAddress"));
+
+            // The same address on another port is another interface.
+            Add("ip852-add2", "127.0.0.1", "1700");
+            Assert.Equal("ip852-add2", List.SelectedItems[0].Text);
+            Assert.Equal(1700, Stored("ip852-add2", "IpPort"));
         }
 
         [Fact]

@@ -73,6 +73,11 @@ namespace Garmetec.OpenLDV.ControlPanel
             }
             catch (Exception ex)
             {
+                // A definition refused after its key was made is deleted again.
+                if (DevInterfaceDataConfig.DeviceKeyExists(name))
+                {
+                    DevInterfaceDataConfig.DeleteDeviceKey(name);
+                }
                 App.ShowError(ex);
                 return;
             }

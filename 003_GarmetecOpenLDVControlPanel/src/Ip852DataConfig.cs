@@ -46,8 +46,9 @@ namespace Garmetec.OpenLDV.ControlPanel
             // A new interface starts in MD5 mode with the default key.
             SetAuthKey(DEFAULT_AUTH_KEY);
             Description = DEFAULT_DESC;
-            Address = address;
+            // The port first, so that the address is checked against it.
             Port = port;
+            Address = address;
         }
 
         protected override string AuthKeyValueName { get { return KEY_AUTH_KEY; } }
