@@ -1,8 +1,12 @@
-/* Stand-in for the Windows user32.dll: registered window messages and PostMessage. There is no
-   window system here to post to, so PostMessage only reports the call. */
+/* Stand-in for the Windows user32.dll: registered window messages and PostMessage. PostMessage
+   posts to a window of the program (postmessage.c); a broadcast to all top-level windows is only
+   reported. */
 #include <stdint.h>
 #include <string.h>
+#include "postmessage.h"
 #include "stublog.h"
+
+#define HWND_BROADCAST 0xffff
 
 #define MAX_MESSAGES 64
 #define MAX_NAME 256
@@ -34,5 +38,5 @@ int RegisterWindowMessageW(const uint16_t *name)
 int PostMessageW(intptr_t hWnd, unsigned int msg, intptr_t wParam, intptr_t lParam)
 {
     stub_log("PostMessage(%p, 0x%x, %p, %p)", (void *)hWnd, msg, (void *)wParam, (void *)lParam);
-    return 1;
+    return hWnd == HWND_BROADCAST || post_message(hWnd, msg, wParam, lParam);
 }
