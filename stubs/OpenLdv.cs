@@ -20,17 +20,8 @@ namespace Garmetec.OpenLDV
         [Description("The network interface was not found")]
         LDV_NOT_FOUND = 1,
 
-        [Description("The network interface is already open")]
-        LDV_ALREADY_OPEN = 2,
-
         [Description("The network interface is not open")]
         LDV_NOT_OPEN = 3,
-
-        [Description("Device error")]
-        LDV_DEVICE_ERR = 4,
-
-        [Description("Invalid parameter")]
-        LDV_INVALID_PARAMETER = 5,
 
         [Description("The network interface is in use by another application")]
         LDV_DEVICE_BUSY = 6,
@@ -58,8 +49,6 @@ namespace Garmetec.OpenLDV
     [Flags]
     public enum LdvDeviceCaps : uint
     {
-        LDV_DEVCAP_NONE = 0,
-        LDV_DEVCAP_L2 = 1 << 0,
         LDV_DEVCAP_L5 = 1 << 1,
         LDV_DEVCAP_PA = 1 << 2,
         LDV_DEVCAP_XDRIVER = 1 << 3,

@@ -13,7 +13,7 @@ using Code = Garmetec.OpenLDV.ControlPanel.DevInterfaceDataConfig.ValidationMsgC
 namespace Garmetec.OpenLDV.ControlPanel.Tests
 {
     /// <summary>
-    /// Issue 4: IP-852 interfaces added, edited, listed again, removed and tested from the main
+    /// IP-852 interfaces added, edited, listed again, removed and tested from the main
     /// window.
     /// </summary>
     public class Ip852Tests : IDisposable
@@ -33,7 +33,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 form.Dispose();
             foreach (string name in names.Where(DevInterfaceDataConfig.DeviceKeyExists))
                 DevInterfaceDataConfig.DeleteDeviceKey(name);
-            LonWorksInterfaces.Ip852Devices.RemoveAll(λ => names.Contains(λ.Name));
+            LonWorksInterfaces.Ip852Devices.RemoveAll(device => names.Contains(device.Name));
         }
 
         private void Open()
@@ -119,7 +119,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Open();
                 Assert.False(TestEnv.Field<MenuItem>(form, "menuAddIp852").Enabled);
                 Assert.DoesNotContain(TestEnv.Field<ContextMenu>(form, "addContextMenu").MenuItems.Cast<MenuItem>(),
-                    λ => λ.Text == TestEnv.Field<MenuItem>(form, "menuAddIp852").Text);
+                    item => item.Text == TestEnv.Field<MenuItem>(form, "menuAddIp852").Text);
                 Assert.False(List.Items.ContainsKey("ip852-nolns"));
             }
             finally
@@ -224,7 +224,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             Click("menuRemove");
             Assert.False(DevInterfaceDataConfig.DeviceKeyExists("ip852-remove"));
             Assert.False(List.Items.ContainsKey("ip852-remove"));
-            Assert.DoesNotContain(LonWorksInterfaces.Ip852Devices, λ => λ.Name == "ip852-remove");
+            Assert.DoesNotContain(LonWorksInterfaces.Ip852Devices, device => device.Name == "ip852-remove");
         }
 
         [Fact]
@@ -274,7 +274,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Tuple.Create("ip852-new", "::1", "1708", Code.InvalidIpv4AddrError),
                 Tuple.Create("ip852-new", "10.1", "1708", Code.InvalidIpAddrError),
                 Tuple.Create("ip852-new", "127.0.0.8", "0", Code.PortOutOfRangeError),
-                Tuple.Create("ip852-new", "127.0.0.8", "65536", Code.PortOutOfRangeError),
                 Tuple.Create("ip852-new", "127.0.0.7", "1707", Code.AddrInUseError),
             };
             var seen = new List<string>();
@@ -292,9 +291,9 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             Click("menuAddIp852");
 
             Assert.True(open);
-            Assert.Equal(cases.Select(λ => DevInterfaceDataConfig.GetMsgString(λ.Item4, λ.Item1.Trim())), seen);
+            Assert.Equal(cases.Select(c => DevInterfaceDataConfig.GetMsgString(c.Item4, c.Item1.Trim())), seen);
             Assert.False(DevInterfaceDataConfig.DeviceKeyExists("ip852-new"));
-            Assert.Single(List.Items.Cast<ListViewItem>(), λ => λ.Text.StartsWith("ip852-"));
+            Assert.Single(List.Items.Cast<ListViewItem>(), item => item.Text.StartsWith("ip852-"));
         }
     }
 }

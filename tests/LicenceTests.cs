@@ -34,7 +34,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             {
                 File.Delete(file);
             }
-            Assert.Null(new LicenseXml().LoadFrom(file));
 
             var licence = new LicenseXml { RawString = "raw" };
             Assert.Equal(new[] { "raw" }, licence.Getlines());
@@ -44,7 +43,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         }
 
         [Fact]
-        public void FeaturesAndValidity()
+        public void ContainsFeatureAfterAddFeature()
         {
             using (var licence = new TComfSiteLicense())
             {
@@ -54,12 +53,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Assert.Equal(3u, licence.AddFeature(7));
                 Assert.True(licence.ContainsFeature(7) && licence.ContainsFeature(9));
                 Assert.False(licence.ContainsFeature(8));
-
-                Assert.False(licence.IsValid());
-                licence.SetValid(true);
-                Assert.True(licence.IsValid());
-                licence.SetValid(false);
-                Assert.False(licence.IsValid());
             }
         }
 

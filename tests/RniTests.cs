@@ -11,7 +11,7 @@ using Xunit;
 namespace Garmetec.OpenLDV.ControlPanel.Tests
 {
     /// <summary>
-    /// Issue 3: RNI and LonScanner interfaces through the main window.
+    /// RNI and LonScanner interfaces through the main window.
     /// </summary>
     public class RniTests : IDisposable
     {
@@ -26,7 +26,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             Settings.Default.SkipWarningOnRemove = false;
             Registry.LocalMachine.DeleteSubKey(Gone, false);
             using (RegistryKey drivers = Registry.LocalMachine.OpenSubKey(Drivers))
-                foreach (string name in drivers.GetSubKeyNames().Where(λ => λ.ToLower().Contains(".rnit")))
+                foreach (string name in drivers.GetSubKeyNames().Where(key => key.ToLower().Contains(".rnit")))
                     DevInterfaceDataConfig.DeleteDeviceKey(name);
         }
 
@@ -35,7 +35,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
 
         /// <summary>The name of a definition of the seeded profile Default, as the registry names it.</summary>
         private static string Name(string key)
-            => "X." + RniDataConfig.XDriverProfiles.First(λ => string.Compare(λ, "Default", true) == 0) + "." + key;
+            => "X." + RniDataConfig.XDriverProfiles.First(profile => string.Compare(profile, "Default", true) == 0) + "." + key;
 
         private static string Define(string name, RniInterfaceType type = RniInterfaceType.RNI_INTERFACE_L5)
         {
@@ -131,7 +131,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Assert.Equal((int) LonWorksInterfaces.AppImage.RniInterface, item.ImageIndex);
                 Assert.IsType<RniProperties>(Grid(form).SelectedObject);
                 Assert.Equal(new object[] { (int) LdvDriverId.LDV_DRIVERID_ILON, "rni-host", 1628, RniDataConfig.DEFAULT_DESC_L5 },
-                    new[] { "ClassID", "RemoteTcpAddress", "RemoteTcpPort", "" }.Select(λ => Value(name, λ)));
+                    new[] { "ClassID", "RemoteTcpAddress", "RemoteTcpPort", "" }.Select(value => Value(name, value)));
             }
         }
 
@@ -182,8 +182,8 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 GridItem root = Grid(form).SelectedGridItem;
                 while (root.Parent != null)
                     root = root.Parent;
-                Func<GridItem, string> label = λ => λ.Label.TrimStart(GlobalizedObject.SortMark);
-                GridItem[] rows = root.GridItems.Cast<GridItem>().SelectMany(λ => λ.GridItems.Cast<GridItem>()).ToArray();
+                Func<GridItem, string> label = row => row.Label.TrimStart(GlobalizedObject.SortMark);
+                GridItem[] rows = root.GridItems.Cast<GridItem>().SelectMany(category => category.GridItems.Cast<GridItem>()).ToArray();
 
                 Assert.Equal(new[] { Resources.RM_Properties, Resources.RM_DeviceProperties, Resources.RM_DownlinkProperties,
                     Resources.RM_UplinkConnectivity, Resources.RM_Options }, root.GridItems.Cast<GridItem>().Select(label));
@@ -220,14 +220,14 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Assert.Equal(3, TestEnv.Messages.Count - messages);
                 Assert.Equal(new object[] { "Edited", "rni-host", 1700, "rni shared secret phrase",
                     "CDE33D16F6C51EA2B2B9B9EDE0DC0AAC", "Up1", "Plant" }, new[] { "", "RemoteTcpAddress", "RemoteTcpPort",
-                    "SharedSecret", "NextAuthenticationKey", "UplinkKey", "LnsNetworkName" }.Select(λ => Value(name, λ)));
+                    "SharedSecret", "NextAuthenticationKey", "UplinkKey", "LnsNetworkName" }.Select(value => Value(name, value)));
             }
 
             using (LonWorksInterfaces form = Open(name))
             {
                 object grid = Grid(form).SelectedObject;
                 Assert.Equal(new object[] { "Edited", (ushort) 1700, "Plant", false },
-                    new[] { "RNI_Description", "RNI_Port", "RNI_UplinkNetworkName", "RNI_ResetCounts" }.Select(λ => Get(grid, λ)));
+                    new[] { "RNI_Description", "RNI_Port", "RNI_UplinkNetworkName", "RNI_ResetCounts" }.Select(property => Get(grid, property)));
                 Assert.Equal("Secret Phrase: rni shared secret phrase", TypeDescriptor.GetProperties(grid)["RNI_Authentication"]
                     .Converter.ConvertToString(Get(grid, "RNI_Authentication")));
             }
@@ -258,7 +258,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
 
             // The name keeps its case although the registry folds it.
             using (LonWorksInterfaces form = Open())
-                Assert.Contains(renamed, List(form).Items.Cast<ListViewItem>().Select(λ => λ.Text));
+                Assert.Contains(renamed, List(form).Items.Cast<ListViewItem>().Select(item => item.Text));
         }
 
         [Fact]
@@ -300,7 +300,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 list.Items[second].Selected = true;
                 form.interfacesList_KeyDown(list, new KeyEventArgs(Keys.Delete));
                 Assert.False(DevInterfaceDataConfig.DeviceKeyExists(second));
-                Assert.DoesNotContain(LonWorksInterfaces.RniDevices, λ => λ.Name == second);
+                Assert.DoesNotContain(LonWorksInterfaces.RniDevices, device => device.Name == second);
             }
         }
 

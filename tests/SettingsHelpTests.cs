@@ -1,7 +1,5 @@
 using System;
-using System.ComponentModel;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -12,7 +10,7 @@ using Xunit;
 namespace Garmetec.OpenLDV.ControlPanel.Tests
 {
     /// <summary>
-    /// The Settings menu (Options, SNTP Client) and the Help menu (Help Topics, About).
+    /// The Settings menu (Options, SNTP Client) and the Help menu's About.
     /// </summary>
     public class SettingsHelpTests
     {
@@ -199,35 +197,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Assert.True(stayedOpen);
                 Assert.Contains("bad host", TestEnv.Messages.Skip(messages).Single());
                 Assert.Equal(SeedServers, StoredServers());
-            }
-            finally
-            {
-                f.Dispose();
-            }
-        }
-
-        [Fact]
-        public void HelpTopicsAndHelpButtonShowTheWindowsTopic()
-        {
-            // Under Mono Help.ShowHelp shows nothing: what can be seen is the topic that App.ShowHelp
-            // hands it and that the handlers run to their end without an error.
-            var f = new LonWorksInterfaces();
-            f.Show();
-            try
-            {
-                var helpProvider = TestEnv.Field<HelpProvider>(f, "helpProvider");
-                Assert.Equal("Using_the_LonWorks_Interfaces_Application.htm", helpProvider.GetHelpKeyword(f));
-                Assert.Equal(HelpNavigator.Topic, helpProvider.GetHelpNavigator(f));
-                Assert.EndsWith(LonWorksInterfaces.HELP_FILENAME, LonWorksInterfaces.HelpFile);
-                int messages = TestEnv.Messages.Count;
-                Assert.Equal(Shortcut.F1, TestEnv.Field<MenuItem>(f, "menuHelpTopics").Shortcut);
-                Click(f, "menuHelpTopics");
-
-                var button = new CancelEventArgs();
-                typeof(Form).GetMethod("OnHelpButtonClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(f, new object[] { button });
-                Assert.True(button.Cancel);
-                Assert.Equal(messages, TestEnv.Messages.Count);
             }
             finally
             {

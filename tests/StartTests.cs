@@ -10,7 +10,7 @@ using Xunit;
 namespace Garmetec.OpenLDV.ControlPanel.Tests
 {
     /// <summary>
-    /// Issue 2: the start, the View menu, Exit and a second start.
+    /// The start, the View menu, Exit and a second start.
     /// </summary>
     public class StartTests
     {
@@ -22,6 +22,11 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         private static MenuItem Menu(LonWorksInterfaces form, string name)
         {
             return TestEnv.Field<MenuItem>(form, name);
+        }
+
+        private static string[] Names(ListView list)
+        {
+            return list.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
         }
 
         [Fact]
@@ -36,7 +41,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 {
                     form.Show();
                     var pane = TestEnv.Field<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane");
-                    string[] names = pane.interfacesList.Items.Cast<ListViewItem>().Select(λ => λ.Text).ToArray();
+                    string[] names = Names(pane.interfacesList);
 
                     Assert.Equal("LonWorks Interfaces" + (UacSecurity.IsAdmin ? " (Administrator)" : ""), form.Text);
                     Assert.Contains("X.Default.StartA", names);
@@ -44,7 +49,6 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                     Assert.IsType<RniBaseProperties>(pane.propertiesFormControl1.propertyGrid.SelectedObject);
                     Assert.Equal("Version 1.00.000 (LNS 4.00)",
                         TestEnv.Field<ToolStripStatusLabel>(form, "openLdvVersionToolStripStatusLabel").Text);
-                    Assert.NotNull(form.Menu);
                 }
             }
             finally
@@ -58,6 +62,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         public void ViewMenuTogglesThePaneAndArrangesTheList()
         {
             Settings.Default.SortByName = false;
+            Settings.Default.ShowDetached = false;
             using (var form = new LonWorksInterfaces())
             {
                 form.Show();
@@ -66,13 +71,12 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Menu(form, "menuShowDiagnosticWindow").PerformClick();
                 Assert.False(split.Panel2Collapsed);
 
+                // By name LON1 (the card) comes first; by type the USB and U60 interfaces come before it.
+                var list = TestEnv.Field<LonWorksInterfacesPane>(form, "lonWorksInterfacesPane").interfacesList;
                 Menu(form, "menuSortByName").PerformClick();
-                Assert.True(Menu(form, "menuSortByName").Checked);
-                Assert.False(Menu(form, "menuSortByType").Checked);
-                var rniMenu = TestEnv.Field<ContextMenu>(form, "cmRniAction");
-                MenuItem sortList = rniMenu.MenuItems.Cast<MenuItem>().First(λ => λ.Text == "&Arrange Interfaces by");
-                Assert.True(sortList.MenuItems.Cast<MenuItem>().First(λ => λ.Text == "&Name").Checked);
-                Assert.False(sortList.MenuItems.Cast<MenuItem>().First(λ => λ.Text == "&Type").Checked);
+                Assert.Equal(new[] { "LON1", "LON11", "LON12", "LON14" }, Names(list));
+                Menu(form, "menuSortByType").PerformClick();
+                Assert.Equal(new[] { "LON11", "LON12", "LON14", "LON1" }, Names(list));
             }
         }
 

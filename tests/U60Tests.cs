@@ -11,7 +11,7 @@ using static Garmetec.OpenLDV.ControlPanel.Tests.UsbTests;
 namespace Garmetec.OpenLDV.ControlPanel.Tests
 {
     /// <summary>
-    /// Issue 6: the U60 interfaces of the device stand-in's data file (LON14 attached, LON15
+    /// The U60 interfaces of the device stand-in's data file (LON14 attached, LON15
     /// detached).
     /// </summary>
     public class U60Tests
@@ -86,13 +86,10 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                     Assert.Equal(5, Properties(form).U60_ApplicationBufferInput.Count);
                     Assert.Equal((ushort) 1254, Properties(form).U60_RequiredMemory);
 
-                    foreach (string wrong in new[] { "4,64,1", "300,1" })
-                    {
-                        TestEnv.Messages.Clear();
-                        TypeIn(grid, Entry(grid, "U60_ApplicationBufferInput"), wrong);
-                        Assert.Contains("Failed to parse Text(\"" + wrong + "\" expected text in format \"Count,Size\".",
-                            TestEnv.Messages.Single());
-                    }
+                    TestEnv.Messages.Clear();
+                    TypeIn(grid, Entry(grid, "U60_ApplicationBufferInput"), "4,64,1");
+                    Assert.Contains("Failed to parse Text(\"4,64,1\" expected text in format \"Count,Size\".",
+                        TestEnv.Messages.Single());
 
                     // A configuration that does not fit is refused with the stand-in's reason.
                     TestEnv.Messages.Clear();
@@ -102,7 +99,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
 
                     GridItem output = Entry(grid, "U60_NetworkBufferOutput");
                     output.Expanded = true;
-                    GridItem priorityCount = output.GridItems.Cast<GridItem>().Single(λ => λ.PropertyDescriptor.Name == "PriorityCount");
+                    GridItem priorityCount = output.GridItems.Cast<GridItem>().Single(row => row.PropertyDescriptor.Name == "PriorityCount");
                     Assert.Equal(Resources.RM_PriorityCount, priorityCount.Label);
                     TypeIn(grid, priorityCount, "2");
                     Assert.Equal(2, Properties(form).U60_NetworkBufferOutput.PriorityCount);

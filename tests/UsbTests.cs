@@ -12,7 +12,7 @@ using Xunit;
 namespace Garmetec.OpenLDV.ControlPanel.Tests
 {
     /// <summary>
-    /// Issue 5: the USB interfaces of the device stand-in's data file (LON11 ready, LON12 in use,
+    /// The USB interfaces of the device stand-in's data file (LON11 ready, LON12 in use,
     /// LON13 detached).
     /// </summary>
     public class UsbTests
@@ -46,7 +46,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
 
         internal static string[] Names(LonWorksInterfaces form)
         {
-            return List(form).Items.Cast<ListViewItem>().Select(λ => λ.Text).ToArray();
+            return List(form).Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
         }
 
         internal static void Select(LonWorksInterfaces form, string name)
@@ -79,7 +79,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null)
                 root = root.Parent;
-            GridItem entry = Flatten(root).First(λ => λ.PropertyDescriptor != null && λ.PropertyDescriptor.Name == property);
+            GridItem entry = Flatten(root).First(row => row.PropertyDescriptor != null && row.PropertyDescriptor.Name == property);
             grid.SelectedGridItem = entry;
             return entry;
         }
@@ -99,8 +99,8 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
         {
             string path = Path.Combine(Path.GetTempPath(), "devices-" + Guid.NewGuid().ToString("N") + ".xml");
             var doc = System.Xml.Linq.XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "devices.xml"));
-            doc.Root.Elements().First(λ => (string) λ.Attribute("serialNumber") == serialNumberOrPort
-                                            || (string) λ.Attribute("comPort") == serialNumberOrPort)
+            doc.Root.Elements().First(device => (string) device.Attribute("serialNumber") == serialNumberOrPort
+                                            || (string) device.Attribute("comPort") == serialNumberOrPort)
                 .SetAttributeValue(attribute, value);
             doc.Save(path);
             Environment.SetEnvironmentVariable(LdvInterface.DEVICES_FILE_VARIABLE, path);
@@ -288,7 +288,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             using (RegistryKey key = DevInterfaceDataConfig.OpenDeviceKey(name, false))
             {
                 names = key.GetValueNames();
-                values = names.Select(λ => key.GetValue(λ)).ToArray();
+                values = names.Select(value => key.GetValue(value)).ToArray();
             }
             try
             {

@@ -3,8 +3,7 @@ using System.Windows.Forms;
 namespace Garmetec.OpenLDV.ControlPanel
 {
     /// <summary>
-    /// The configuration server dialog. Only ConfigServerAddress_Click opens it, and no menu item
-    /// calls that handler, so it holds nothing but OK and Cancel.
+    /// The configuration server dialog, which ConfigServerAddress_Click opens.
     /// </summary>
     internal class CfgSrvConfigForm : System.Windows.Forms.Form
     {

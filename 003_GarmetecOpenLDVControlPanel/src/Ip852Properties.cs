@@ -28,7 +28,6 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         public Ip852Properties(Ip852DevInterfaceInfo ip852DevInfo) : base(ip852DevInfo)
         {
-            Ip852DevInfo = ip852DevInfo;
             Ip852DataConfig = ip852DevInfo.LWIPData;
 
             authentication = new AuthenticationOption(this);
@@ -154,9 +153,6 @@ namespace Garmetec.OpenLDV.ControlPanel
                 }
             }
         }
-
-        [Browsable(false)]
-        public Ip852DevInterfaceInfo Ip852DevInfo { get; private set; }
 
         [Browsable(false)]
         public Ip852DataConfig Ip852DataConfig { get; private set; }

@@ -112,7 +112,7 @@ int PccPclta_Save(intptr_t hWnd, PccPcltaDevices *devices)
     return 0;
 }
 
-/* Applies the transceiver parameters of card devSel and leaves what the card took in its block. */
+/* Applies the transceiver parameters of card devSel. */
 int PccPclta_SetTxParams(intptr_t hWnd, int devSel, PccPcltaDevices *devices)
 {
     char params[3 * TX_PARAMS_LEN + 1], timing[3 * LAYER1_TIMING_LEN + 1];
@@ -123,7 +123,6 @@ int PccPclta_SetTxParams(intptr_t hWnd, int devSel, PccPcltaDevices *devices)
     }
     cfg = &tx_cfgs[devSel];
     *cfg = *devices->pDeviceTxInfos[devSel];
-    *devices->pDeviceTxInfos[devSel] = *cfg;
     hex(params, cfg->TransceiverParams, TX_PARAMS_LEN);
     hex(timing, cfg->Layer1Timing, LAYER1_TIMING_LEN);
     stub_log("PccPclta_SetTxParams(%d, TransceiverId=0x%02X TransceiverType=0x%02X BitRate=0x%02X TransceiverParams=%s Layer1Timing=%s)",
