@@ -122,7 +122,7 @@ void test_start(DiagTest *test, intptr_t hWnd, int steps, const char *intro, con
         pthread_detach(thread);
 }
 
-int test_end(DiagTest *test, intptr_t hWnd, const char *done)
+void test_end(DiagTest *test, intptr_t hWnd, const char *done)
 {
     int running;
     pthread_mutex_lock(&test->lock);
@@ -134,7 +134,6 @@ int test_end(DiagTest *test, intptr_t hWnd, const char *done)
         post_status(hWnd, "%s", done);
         post_text(hWnd, MsgTestAbort, "");
     }
-    return running;
 }
 
 /* FNV-1a, so that each device's identity gives IDs of its own. */

@@ -5,8 +5,8 @@
 #include <stddef.h>
 #include <stdint.h>
 
-/* The levels of the program's WM_COPYDATA messages (LonWorksInterfaces.MessageLevel). */
-enum { MsgDisplayStatus = 300, MsgReplaceStatus, MsgProgress, MsgTestComplete, MsgTestAbort, MsgTestData };
+/* The levels of the program's WM_COPYDATA messages that the stand-in posts (LonWorksInterfaces.MessageLevel). */
+enum { MsgDisplayStatus = 300, MsgProgress = 302, MsgTestComplete = 303, MsgTestAbort = 304 };
 
 /* One kind's test: at most one runs, on a thread of its own. */
 typedef struct {
@@ -26,9 +26,8 @@ void post_status(intptr_t hWnd, const char *format, ...) __attribute__((format(p
    from 1 to steps, the line done, then MsgTestComplete. */
 void test_start(DiagTest *test, intptr_t hWnd, int steps, const char *intro, const char *done);
 
-/* Ends a running test: its thread posts nothing more and hWnd gets the line done and MsgTestAbort.
-   Returns whether a test was running. */
-int test_end(DiagTest *test, intptr_t hWnd, const char *done);
+/* Ends a running test: its thread posts nothing more and hWnd gets the line done and MsgTestAbort. */
+void test_end(DiagTest *test, intptr_t hWnd, const char *done);
 
 /* The service pin message of a device whose identity is id, then a passed ping. */
 void service_pin(intptr_t hWnd, const char *id, unsigned char deviceClass, unsigned char transceiverId);
