@@ -8,11 +8,10 @@
 #define RNI_TESTS 25
 
 static DiagTest rni_test = DIAG_TEST_INIT;
-static char rni_interface[300];
 
 int StartRNITest(const char *name, const char *address, unsigned int port, int protocolAnalyzer, int resetCounts)
 {
-    char intro[800], done[400];
+    char rni_interface[300], intro[800], done[400];
     stub_log("StartRNITest(%s, %s, %u, %d, %d)", name, address, port, protocolAnalyzer, resetCounts);
     snprintf(rni_interface, sizeof rni_interface, "%s interface %s", protocolAnalyzer ? "LonScanner" : "RNI", name);
     snprintf(intro, sizeof intro, "Testing the %s at %s, port %u\n%s", rni_interface, address, port,
