@@ -61,6 +61,9 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Assert.Equal("PCLTA-21 " + LonWorksInterfaces.RM.GetString("PCCPCLTA_Version") + " 2.10",
                     list.Items["LON1"].ToolTipText);
             }
+
+            // A name that the driver has no definition for keeps the name given.
+            Assert.Equal("LON9", PccPcltaDataConfig.Find("LON9").Name);
         }
 
         [Fact]

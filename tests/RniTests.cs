@@ -17,6 +17,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
     {
         private const string Drivers = @"SOFTWARE\LonWorks\DeviceDrivers\";
         private const string Gone = @"SOFTWARE\LonWorks\xDriver\Profiles\Gone";
+        private const string Uplinks = @"SOFTWARE\LonWorks\xDriver\RNIs";
 
         public RniTests() => TestEnv.Init();
 
@@ -28,6 +29,9 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             using (RegistryKey drivers = Registry.LocalMachine.OpenSubKey(Drivers))
                 foreach (string name in drivers.GetSubKeyNames().Where(key => key.ToLower().Contains(".rnit")))
                     DevInterfaceDataConfig.DeleteDeviceKey(name);
+            using (RegistryKey map = Registry.LocalMachine.CreateSubKey(Uplinks))
+                foreach (string entry in map.GetValueNames().Where(entry => entry.ToLower().Contains(".rnit")))
+                    map.DeleteValue(entry);
         }
 
         [DllImport("LdvxProfileProperties.dll", EntryPoint = "StubLastCall")]
@@ -242,6 +246,7 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             using (LonWorksInterfaces form = Open(name))
             {
                 object xDriverName = Get(Grid(form).SelectedObject, "RNI_Name");
+                Set(Grid(form).SelectedObject, "RNI_UplinkKey", "RniTUp");
                 Set(xDriverName, "RNI_Profile", "Missing");
                 Set(xDriverName, "RNI_DownlinkKey", "RniTTaken");
                 Set(xDriverName, "RNI_DownlinkKey", "RNITRENAMED");
@@ -251,6 +256,8 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Assert.Equal(renamed, item.Name);
                 Assert.False(DevInterfaceDataConfig.DeviceKeyExists(name));
                 Assert.Equal("rni-host", Value(renamed, "RemoteTcpAddress"));
+                using (RegistryKey map = Registry.LocalMachine.OpenSubKey(Uplinks))
+                    Assert.Equal("RNITRENAMED", map.GetValue(Name("RniTUp")));
                 string[] shown = TestEnv.Messages.Skip(messages).ToArray();
                 Assert.Contains("\"Missing\" does not exist", shown[0]);
                 Assert.Contains("already in use", shown[1]);
@@ -341,6 +348,8 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             using (LonWorksInterfaces form = Open(DefineWithoutProfile("X.Gone.RniTProfile")))
             {
                 var warning = Field<ToolStripStatusLabel>(form, "otherToolStripStatusLabel");
+                TypeConverter profiles = TypeDescriptor.GetProperties(Get(Grid(form).SelectedObject, "RNI_Name"))["RNI_Profile"].Converter;
+                Assert.DoesNotContain("gone", profiles.GetStandardValues().Cast<string>().Select(profile => profile.ToLower()));
                 Click(form, "menuXDriverProfile");
                 Assert.Equal("Win32EditProfile(Gone)", Marshal.PtrToStringAnsi(ProfileLastCall()));
                 Assert.Contains("\"Gone\" does not exist", warning.ToolTipText);
@@ -349,7 +358,16 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
                 Registry.LocalMachine.CreateSubKey(Gone).Close();
                 Click(form, "menuXDriverProfile");
                 Assert.Null(warning.ToolTipText);
+                Assert.Contains("gone", profiles.GetStandardValues().Cast<string>().Select(profile => profile.ToLower()));
             }
+        }
+
+        [Fact]
+        public void TransceiverListsKeepTheirOwnRanges()
+        {
+            var first = new TransceiverList(TransceiverOption.TxidList, 0, 1);
+            new TransceiverList(TransceiverOption.TxidList, 5, 5);
+            Assert.Equal(new[] { "PL-20C", "PL-20N" }, first.GetStandardValues(null).Cast<string>());
         }
     }
 }

@@ -96,7 +96,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 	#region "class TransceiverList"
 	internal class TransceiverList : StringListConverter
 	{
-		public static ArrayList listValues;
+		public new ArrayList listValues;
 
 		public TransceiverList() : base()
 		{
@@ -120,13 +120,13 @@ namespace Garmetec.OpenLDV.ControlPanel
 			{
 				arrayList.Add(list[i].Name);
 			}
-			// The list is static, so every instance shares it and the last range built replaces
-			// the choices of all drop-downs.
+			// Each list keeps its own range, so drop-downs built from different ranges keep
+			// their own choices.
 			listValues = arrayList;
 		}
 
 		/// <summary>
-		/// Gives the drop-down its fixed choices from the shared list.
+		/// Gives the drop-down this list's choices.
 		/// </summary>
 		public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{				

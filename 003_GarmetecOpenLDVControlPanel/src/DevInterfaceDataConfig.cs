@@ -98,10 +98,12 @@ namespace Garmetec.OpenLDV.ControlPanel
     protected DevInterfaceDataConfig(string name)
     {
       // The DeviceInfo getter looks up the device by this field, so the field must be set before
-      // that read. It is then replaced by the name the driver reports.
+      // that read. It is then replaced by the name the driver reports. When the lookup fails (it
+      // is logged), the name stays as given and the rest is unknown.
       this.name = name;
 
       LdvDeviceInfo lDeviceInfo = DeviceInfo;
+      if (lDeviceInfo == null) return;
 
       this.name = lDeviceInfo.Name;
       this.classID = lDeviceInfo.DriverId;
@@ -536,7 +538,7 @@ namespace Garmetec.OpenLDV.ControlPanel
     public static bool IsUniqueName(string name)
     {
       using (RegistryKey dipsKey = Registry.LocalMachine.OpenSubKey(@"Software\LonWorks\DeviceDrivers"))
-        return !dipsKey.GetSubKeyNames().Any(λ => string.Compare(name, λ, true) == 0);
+        return dipsKey == null || !dipsKey.GetSubKeyNames().Any(λ => string.Compare(name, λ, true) == 0);
     }
   }
 }

@@ -116,11 +116,13 @@ namespace Garmetec.OpenLDV.ControlPanel
     internal class XDriverProfileList : ExclusiveStaticStringList
     {
         /// <summary>
-        /// Built once per converter instance from the profile subkeys present at that moment.
-        /// Profiles added or removed later appear only when a new converter is created.
+        /// Read from the profile subkeys each time the drop-down asks, so profiles created or
+        /// deleted since show up as they are now.
         /// </summary>
-        private readonly StandardValuesCollection xDriverProfiles =
-            new StandardValuesCollection(RniDataConfig.XDriverProfiles);
+        private StandardValuesCollection xDriverProfiles
+        {
+            get { return new StandardValuesCollection(RniDataConfig.XDriverProfiles); }
+        }
 
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {

@@ -113,8 +113,9 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             LdvDeviceInfo deviceInfo = DeviceInfo;
             // The PA bit is inside DEFAULT_RNI_MASK through the static caps, so an interface
-            // created as a LonScanner reads back as PA. Anything else is treated as L5.
-            InterfaceType = (deviceInfo.Caps & deviceInfo.CapsMask & LdvDeviceCaps.LDV_DEVCAP_PA) != 0
+            // created as a LonScanner reads back as PA. Anything else, or a failed lookup, is
+            // treated as L5.
+            InterfaceType = deviceInfo != null && (deviceInfo.Caps & deviceInfo.CapsMask & LdvDeviceCaps.LDV_DEVCAP_PA) != 0
                 ? RniInterfaceType.RNI_INTERFACE_PA
                 : RniInterfaceType.RNI_INTERFACE_L5;
 
@@ -192,6 +193,30 @@ namespace Garmetec.OpenLDV.ControlPanel
                 string[] parts = Name.Split(SEPARATORS, 3, StringSplitOptions.None);
                 parts[2] = value;
                 Name = string.Join(SEPARATORS[0], parts);
+            }
+        }
+
+        /// <summary>
+        /// A rename moves the uplink map entry, X.&lt;profile&gt;.&lt;uplink key&gt;, to the new profile
+        /// and points it at the new downlink key.
+        /// </summary>
+        public override string Name
+        {
+            get { return base.Name; }
+            set
+            {
+                if (string.IsNullOrEmpty(uplinkKey))
+                {
+                    base.Name = value;
+                    return;
+                }
+                string oldEntry = string.Format("X.{0}.{1}", Profile, uplinkKey);
+                base.Name = value;
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(UPLINK_REGISTRY_KEY))
+                {
+                    key.DeleteValue(oldEntry, false);
+                    key.SetValue(string.Format("X.{0}.{1}", Profile, uplinkKey), DownlinkKey);
+                }
             }
         }
 
