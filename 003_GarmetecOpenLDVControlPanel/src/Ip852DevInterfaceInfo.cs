@@ -42,19 +42,24 @@ namespace Garmetec.OpenLDV.ControlPanel
         public override bool Test()
         {
             // One-shot watchdog that is started before the native call, so a test that never
-            // finishes still gets aborted.
+            // finishes still gets aborted. It fires on the window's thread, where TestComplete and
+            // KillTest also run.
             testTimer = new System.Timers.Timer(WATCHDOG_TIMEOUT);
             testTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnAbortTest);
             testTimer.AutoReset = false;
+            testTimer.SynchronizingObject = DevInterfaceInfo.DiagnosticWindow;
             testTimer.Enabled = true;
 
             DevInterfaceInfo.DiagnosticWindow.AddLine(1);
             try
             {
-                StartIp852Test(LWIPData.Name, LWIPData.Address, LWIPData.Port);
+                if (!StartIp852Test(LWIPData.Name, LWIPData.Address, LWIPData.Port))
+                    throw new InvalidOperationException("The test did not start.");
             }
             catch (Exception ex)
             {
+                // The watchdog of a test that did not start must not abort a later one.
+                StopTimer();
                 App.ShowError("Failed to start test.\nError: " + ex.Message);
                 return false;
             }
@@ -104,13 +109,13 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             if (testTimer != null)
             {
-                testTimer.Stop();
+                testTimer.Dispose();
                 testTimer = null;
             }
         }
 
         /// <summary>
-        /// Runs on a timer thread-pool thread, not on the UI thread.
+        /// Runs on the UI thread, through the timer's SynchronizingObject.
         /// </summary>
         private void OnAbortTest(object source, ElapsedEventArgs e)
         {

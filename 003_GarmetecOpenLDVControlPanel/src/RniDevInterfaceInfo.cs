@@ -59,21 +59,27 @@ namespace Garmetec.OpenLDV.ControlPanel
         public override bool Test()
         {
             // One-shot watchdog that is started before the native call, so a test that never
-            // finishes still gets aborted.
+            // finishes still gets aborted. It fires on the window's thread, where TestComplete and
+            // KillTest also run.
             testTimer = new System.Timers.Timer(WATCHDOG_TIMEOUT);
             testTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnAbortTest);
             testTimer.AutoReset = false;
+            testTimer.SynchronizingObject = DevInterfaceInfo.DiagnosticWindow;
             testTimer.Enabled = true;
 
             DevInterfaceInfo.DiagnosticWindow.AddLine(1);
             try
             {
-                // Any failure is reported only as an exception here. TestInProgress is not set in
+                // A failure, thrown or returned, is reported here. TestInProgress is not set in
                 // that case, so a later complete or kill skips the native stop or abort.
-                StartRniTest(RniData.Name, RniData.Address, RniData.Port, RniData.IsLonScanner, ResetCounts);
+                if (!StartRniTest(RniData.Name, RniData.Address, RniData.Port, RniData.IsLonScanner, ResetCounts))
+                    throw new InvalidOperationException("The test did not start.");
             }
             catch (Exception ex)
             {
+                // The watchdog of a test that did not start must not abort a later one.
+                testTimer.Dispose();
+                testTimer = null;
                 App.ShowError("Failed to start test.\nError: " + ex.Message);
                 return false;
             }
@@ -87,7 +93,7 @@ namespace Garmetec.OpenLDV.ControlPanel
             // that has already finished.
             if (testTimer != null)
             {
-                testTimer.Stop();
+                testTimer.Dispose();
                 testTimer = null;
             }
 
@@ -114,7 +120,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             if (testTimer != null)
             {
-                testTimer.Stop();
+                testTimer.Dispose();
                 testTimer = null;
             }
 
@@ -141,7 +147,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         }
 
         /// <summary>
-        /// Runs on a timer thread-pool thread, not on the UI thread.
+        /// Runs on the UI thread, through the timer's SynchronizingObject.
         /// </summary>
         private void OnAbortTest(object source, ElapsedEventArgs e)
         {
