@@ -295,5 +295,13 @@ namespace Garmetec.OpenLDV.ControlPanel.Tests
             Assert.False(DevInterfaceDataConfig.DeviceKeyExists("ip852-new"));
             Assert.Single(List.Items.Cast<ListViewItem>(), item => item.Text.StartsWith("ip852-"));
         }
+
+        [Fact]
+        public void Ipv4AddressesGiveTheirHostAndNetworkOrderValues()
+        {
+            var address = System.Net.IPAddress.Parse("192.168.1.2");
+            Assert.Equal(unchecked((int) 0xC0A80102), address.HostAddressIPv4());
+            Assert.Equal(BitConverter.ToInt32(new byte[] { 192, 168, 1, 2 }, 0), address.NetAddressIPv4());
+        }
     }
 }

@@ -79,8 +79,10 @@ namespace Garmetec.OpenLDV.ControlPanel
             {
               // Convert the input and update our authentication parts
               string[] lFields = lValueStr.Split(new string[] { ": " }, 2, StringSplitOptions.None);
+              // Text without the separator names the type alone and keeps the string.
               lAuthOption.AuthenticationType = lFields[0];
-              lAuthOption.AuthenticationString = lFields[1];
+              if (lFields.Length > 1)
+                lAuthOption.AuthenticationString = lFields[1];
             }
             finally
             {

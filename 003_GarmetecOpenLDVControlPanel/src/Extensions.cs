@@ -25,8 +25,8 @@ namespace Garmetec.OpenLDV.ControlPanel
             //copy the bytes
             var b = ipAddress.GetAddressBytes();
 
-            //return it
-            return System.BitConverter.ToInt32(b, 0);
+            //return it; the bytes are in network order, so they are turned to host order
+            return System.Net.IPAddress.NetworkToHostOrder(System.BitConverter.ToInt32(b, 0));
         } //HostAddressIPv4
 
 
@@ -37,7 +37,8 @@ namespace Garmetec.OpenLDV.ControlPanel
         public static int NetAddressIPv4(
             this System.Net.IPAddress ipAddress)
         {
-            // Swaps the bytes back on a little-endian machine, giving 0xC0A80102 for 192.168.1.2.
+            // On a little-endian machine this gives 0x0201A8C0 for 192.168.1.2: the address's bytes
+            // as they stand in memory.
             return System.Net.IPAddress.HostToNetworkOrder(ipAddress.HostAddressIPv4());
         } //NetAddressIPv4
     } //Extensions

@@ -16,14 +16,11 @@ namespace Garmetec.OpenLDV.ControlPanel {
             // An empty SubKey never opens anything and returns false, so the root key itself is
             // never handed out as CurKey.
             if (SubKey != ""){
-                // The using disposes BaseRegKey when the block ends, so after one Open the base
-                // key is closed. A later Open or CreateKey on the same instance works against a
-                // disposed key.
-                using (BaseRegKey){
-                    CurKey = BaseRegKey.OpenSubKey(SubKey, writable);
-                    if (CurKey != null){
-                        return true;
-                    }
+                // The base key stays open for later calls; a key opened before is closed first.
+                Close();
+                CurKey = BaseRegKey.OpenSubKey(SubKey, writable);
+                if (CurKey != null){
+                    return true;
                 }
             }
             return false;
@@ -46,6 +43,7 @@ namespace Garmetec.OpenLDV.ControlPanel {
             }
         }
         public bool CreateKey(){	
+            Close();
             CurKey = BaseRegKey.CreateSubKey(SubKey);
             if (CurKey != null){
                 return true;

@@ -308,16 +308,17 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            nAppInBufCount = Convert.ToByte(cmbAppInBufCount.Text);
-            nAppInBufSize = Convert.ToByte(cmbAppInBufSize.Text);
-            nAppOutBufCount = Convert.ToByte(cmbAppOutBufCount.Text);
-            nAppOutBufSize = Convert.ToByte(cmbAppOutBufSize.Text);
-            nAppPriOutBufCount = Convert.ToByte(cmbAppPriOutBufCount.Text);
-            nNetInBufCount = Convert.ToByte(cmbNetInBufCount.Text);
-            nNetInBufSize = Convert.ToByte(cmbNetInBufSize.Text);
-            nNetOutBufCount = Convert.ToByte(cmbNetOutBufCount.Text);
-            nNetOutBufSize = Convert.ToByte(cmbNetOutBufSize.Text);
-            nNetPriOutBufCount = Convert.ToByte(cmbNetPriOutBufCount.Text);
+            // A combo left without a selection keeps its stored value, the one that was checked.
+            nAppInBufCount = Convert.ToByte(cmbAppInBufCount.SelectedItem ?? nAppInBufCount);
+            nAppInBufSize = Convert.ToByte(cmbAppInBufSize.SelectedItem ?? nAppInBufSize);
+            nAppOutBufCount = Convert.ToByte(cmbAppOutBufCount.SelectedItem ?? nAppOutBufCount);
+            nAppOutBufSize = Convert.ToByte(cmbAppOutBufSize.SelectedItem ?? nAppOutBufSize);
+            nAppPriOutBufCount = Convert.ToByte(cmbAppPriOutBufCount.SelectedItem ?? nAppPriOutBufCount);
+            nNetInBufCount = Convert.ToByte(cmbNetInBufCount.SelectedItem ?? nNetInBufCount);
+            nNetInBufSize = Convert.ToByte(cmbNetInBufSize.SelectedItem ?? nNetInBufSize);
+            nNetOutBufCount = Convert.ToByte(cmbNetOutBufCount.SelectedItem ?? nNetOutBufCount);
+            nNetOutBufSize = Convert.ToByte(cmbNetOutBufSize.SelectedItem ?? nNetOutBufSize);
+            nNetPriOutBufCount = Convert.ToByte(cmbNetPriOutBufCount.SelectedItem ?? nNetPriOutBufCount);
             DialogResult = DialogResult.OK;
         }
 
