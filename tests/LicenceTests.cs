@@ -8,7 +8,7 @@ using Xunit;
 namespace Garmetec.OpenLDV.ControlPanel.Tests
 {
     /// <summary>
-    /// The licence classes of parts 001 and 002: licence file, features, internet time, container reader.
+    /// The licence classes: licence file, features, internet time, container reader.
     /// </summary>
     public class LicenceTests
     {
