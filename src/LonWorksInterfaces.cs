@@ -299,12 +299,12 @@ namespace Garmetec.OpenLDV.ControlPanel
 			var iList = new ImageList();
 			// Only the first six images (AppImage 0..5, the interface kinds) go into the list
 			// view. DevInterfaceInfo.ImageIndex must stay within that range.
-			iList.Images.Add(toolBarImageList.Images[0]);
-			iList.Images.Add(toolBarImageList.Images[1]);
-			iList.Images.Add(toolBarImageList.Images[2]);
-			iList.Images.Add(toolBarImageList.Images[3]);
-			iList.Images.Add(toolBarImageList.Images[4]);
-			iList.Images.Add(toolBarImageList.Images[5]);
+			iList.Images.Add(toolBarImageList.Images[(int) AppImage.RniInterface]);
+			iList.Images.Add(toolBarImageList.Images[(int) AppImage.LonScannerInterface]);
+			iList.Images.Add(toolBarImageList.Images[(int) AppImage.Ip852Interface]);
+			iList.Images.Add(toolBarImageList.Images[(int) AppImage.UsbInterface]);
+			iList.Images.Add(toolBarImageList.Images[(int) AppImage.UsbDetached]);
+			iList.Images.Add(toolBarImageList.Images[(int) AppImage.PccPcltaInterface]);
 			lonWorksInterfacesPane.interfacesList.SmallImageList = iList;
 
 			//
@@ -550,8 +550,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 		{
 			foreach (var rniData in RniDevices)
 			{
-				RniDevInterfaceInfo rniInfo = new RniDevInterfaceInfo(rniData);
-				AddDevice(rniInfo, false);
+				AddDevice(new RniDevInterfaceInfo(rniData), false);
 			}
 		}
 
@@ -691,9 +690,9 @@ namespace Garmetec.OpenLDV.ControlPanel
 				Marshal.StructureToPtr(WDMCfgDevices[i], devPtr, false);
 				Marshal.WriteIntPtr(pccPcltaDevices.pDeviceInfos, i*IntPtr.Size, devPtr);
 
-				var transPtr = PccPcltaDevices.GetUnMgdTxCfgInfo(MDevTxCfg[i]);
-				var devTxPtr = Marshal.AllocHGlobal(Marshal.SizeOf(transPtr));
-				Marshal.StructureToPtr(transPtr, devTxPtr, false);
+				var txCfg = PccPcltaDevices.GetUnMgdTxCfgInfo(MDevTxCfg[i]);
+				var devTxPtr = Marshal.AllocHGlobal(Marshal.SizeOf(txCfg));
+				Marshal.StructureToPtr(txCfg, devTxPtr, false);
 				Marshal.WriteIntPtr(pccPcltaDevices.pDeviceTxInfos, i*IntPtr.Size, devTxPtr);
 			}
 
@@ -814,8 +813,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 		private void ReadPccPclta(PccPcltaDevices pccPcltaDevices, int dev)
 		{
 			WDMCfgDevices[dev] = pccPcltaDevices.GetDeviceInfo(dev);
-			var tempDevTxCfg = pccPcltaDevices.GetDeviceTxInfo(dev);
-			MDevTxCfg[dev] = PccPcltaDevices.GetManagedTxCfgInfo(tempDevTxCfg);
+			MDevTxCfg[dev] = PccPcltaDevices.GetManagedTxCfgInfo(pccPcltaDevices.GetDeviceTxInfo(dev));
 		}
 
 		/// <summary>
@@ -1326,12 +1324,12 @@ namespace Garmetec.OpenLDV.ControlPanel
 			this.toolBar.Size = new Size(624, 50);
 			this.toolBar.TabIndex = 0;
 			this.toolBar.TabStop = true;
-			this.toolBar.ButtonClick += this.toolBar1_ButtonClick;
+			this.toolBar.ButtonClick += this.toolBar_ButtonClick;
 			// 
 			// addToolBarButton
 			// 
 			this.addToolBarButton.DropDownMenu = this.addContextMenu;
-			this.addToolBarButton.ImageIndex = 15;
+			this.addToolBarButton.ImageIndex = (int) AppImage.NiAddInterface;
 			this.addToolBarButton.Name = "addToolBarButton";
 			this.addToolBarButton.Style = ToolBarButtonStyle.DropDownButton;
 			this.addToolBarButton.Text = "Add ";
@@ -1344,21 +1342,21 @@ namespace Garmetec.OpenLDV.ControlPanel
 			// 
 			// winkToolBarButton
 			// 
-			this.winkToolBarButton.ImageIndex = 6;
+			this.winkToolBarButton.ImageIndex = (int) AppImage.Wink;
 			this.winkToolBarButton.Name = "winkToolBarButton";
 			this.winkToolBarButton.Text = "Wink";
 			this.winkToolBarButton.ToolTipText = "Send a Wink command to identify the selected USB interface.";
 			// 
 			// testToolBarButton
 			// 
-			this.testToolBarButton.ImageIndex = 7;
+			this.testToolBarButton.ImageIndex = (int) AppImage.Test;
 			this.testToolBarButton.Name = "testToolBarButton";
 			this.testToolBarButton.Text = "Test";
 			this.testToolBarButton.ToolTipText = "Test the selected network interface.";
 			// 
 			// stopToolBarButton
 			// 
-			this.stopToolBarButton.ImageIndex = 14;
+			this.stopToolBarButton.ImageIndex = (int) AppImage.TestStop;
 			this.stopToolBarButton.Name = "stopToolBarButton";
 			this.stopToolBarButton.Text = "Stop Test";
 			this.stopToolBarButton.ToolTipText = "Stop the network interface test.";
@@ -1366,7 +1364,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 			// 
 			// commToolBarButton
 			// 
-			this.commToolBarButton.ImageIndex = 12;
+			this.commToolBarButton.ImageIndex = (int) AppImage.Comm;
 			this.commToolBarButton.Name = "commToolBarButton";
 			this.commToolBarButton.Text = "Comm";
 			this.commToolBarButton.ToolTipText =
@@ -1374,7 +1372,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 			// 
 			// quitToolBarButton
 			// 
-			this.quitToolBarButton.ImageIndex = 13;
+			this.quitToolBarButton.ImageIndex = (int) AppImage.CommQuit;
 			this.quitToolBarButton.Name = "quitToolBarButton";
 			this.quitToolBarButton.Text = "Quit";
 			this.quitToolBarButton.ToolTipText =
@@ -1383,14 +1381,14 @@ namespace Garmetec.OpenLDV.ControlPanel
 			// 
 			// serviceToolBarButton
 			// 
-			this.serviceToolBarButton.ImageIndex = 11;
+			this.serviceToolBarButton.ImageIndex = (int) AppImage.Service;
 			this.serviceToolBarButton.Name = "serviceToolBarButton";
 			this.serviceToolBarButton.Text = "Service";
 			this.serviceToolBarButton.ToolTipText = "Send a service pin message to the network.";
 			// 
 			// resetToolBarButton
 			// 
-			this.resetToolBarButton.ImageIndex = 9;
+			this.resetToolBarButton.ImageIndex = (int) AppImage.Reset;
 			this.resetToolBarButton.Name = "resetToolBarButton";
 			this.resetToolBarButton.Text = "Reset";
 			this.resetToolBarButton.ToolTipText = "Reset the selected network interface.";
@@ -1402,7 +1400,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 			// 
 			// removeToolBarButton
 			// 
-			this.removeToolBarButton.ImageIndex = 8;
+			this.removeToolBarButton.ImageIndex = (int) AppImage.Remove;
 			this.removeToolBarButton.Name = "removeToolBarButton";
 			this.removeToolBarButton.Text = "Remove";
 			this.removeToolBarButton.ToolTipText = "Remove the selected network interface definition. ";
@@ -1581,7 +1579,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 		{
 			// With no selection all feature flags are zero, so every device action below is
 			// disabled.
-			var featureFlags = (LdvFeatureFlags) (selectedDevice != null ? selectedDevice.Features : 0);
+			var featureFlags = selectedDevice != null ? selectedDevice.Features : 0;
 
 			// Update buttons/menu features based on selected device
 			this.menuWink.Enabled = this.winkToolBarButton.Enabled = (featureFlags & LdvFeatureFlags.Wink) != 0;
@@ -1762,7 +1760,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 			var existingItem = lonWorksInterfacesPane.interfacesList.SelectedItems.Count > 0
 								&& (lonWorksInterfacesPane.interfacesList.SelectedItems[0].Tag as DevInterfaceInfo).DataConfig == devDataConfig
 					? lonWorksInterfacesPane.interfacesList.SelectedItems[0]
-					: lonWorksInterfacesPane.interfacesList.Items.Cast<ListViewItem>().First(λ => (λ.Tag as DevInterfaceInfo).DataConfig == devDataConfig);
+					: lonWorksInterfacesPane.interfacesList.Items.Cast<ListViewItem>().First(item => (item.Tag as DevInterfaceInfo).DataConfig == devDataConfig);
 				
 			// Name is also the item key used by SelectInterfaceName, so both stay equal to the
 			// config name.
@@ -2043,10 +2041,10 @@ namespace Garmetec.OpenLDV.ControlPanel
 		/// </summary>
 		private void AddDevice(DevInterfaceInfo devInfo, bool select)
 		{
-			var i = new ListViewItem(devInfo.DataConfig.Name, (int) devInfo.ImageIndex);
+			var item = new ListViewItem(devInfo.DataConfig.Name, (int) devInfo.ImageIndex);
 			// The key used by IndexOfKey when a selection is restored.
-			i.Name = devInfo.DataConfig.Name;
-			i.Tag = devInfo;
+			item.Name = devInfo.DataConfig.Name;
+			item.Tag = devInfo;
 
 			if (devInfo.IsDirty)
 			{
@@ -2057,7 +2055,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 				}
 			}
 
-			var newItem = lonWorksInterfacesPane.interfacesList.Items.Add(i);
+			var newItem = lonWorksInterfacesPane.interfacesList.Items.Add(item);
 			newItem.ToolTipText = devInfo.Description;
 			if (select)
 			{
@@ -2074,18 +2072,17 @@ namespace Garmetec.OpenLDV.ControlPanel
 		/// </summary>
 		private string getNextName(DevInterfaceType t)
 		{
-			var item = lonWorksInterfacesPane.interfacesList.Items.Count;
-			var N = item;
+			var count = lonWorksInterfacesPane.interfacesList.Items.Count;
 			switch (t)
 			{
 				case DevInterfaceType.RniInterface:
-					return "RniInterface" + N;
+					return "RniInterface" + count;
 
 				case DevInterfaceType.LonScannerInterface:
-					return "LonScannerInterface" + N;
+					return "LonScannerInterface" + count;
 
 				case DevInterfaceType.Ip852Interface:
-					return "LonworksIPInterface" + N;
+					return "LonworksIPInterface" + count;
 			}
 
 			return "LonWorksInterface";
@@ -2095,7 +2092,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		#region Toolbar and menu handlers
 
-		private void toolBar1_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+		private void toolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
 		{
 			// Remove is the one button that does not save first, so a pending edit is not written
 			// for a definition about to be deleted.
@@ -2377,7 +2374,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 		{
 			// Returns null with no selection. It also clears the diagnostic pane only when the
 			// pane was hidden, so output keeps adding up while it stays visible.
-			var curInfo = Diagnostic_Click();
+			var curInfo = ShowDiagnosticsForSelection();
 			if (curInfo == null)
 			{
 				return;
@@ -2392,7 +2389,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void CommQuit_Click(object sender, EventArgs e)
 		{
-			var curInfo = Diagnostic_Click();
+			var curInfo = ShowDiagnosticsForSelection();
 			if (curInfo == null)
 			{
 				return;
@@ -2404,8 +2401,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void ConfigServerAddress_Click(object sender, EventArgs e)
 		{
-			var mapForm = new CfgSrvConfigForm();
-			mapForm.ShowDialog();
+			new CfgSrvConfigForm().ShowDialog();
 		}
 
 		private void Customize_Click(object sender, EventArgs e)
@@ -2447,10 +2443,10 @@ namespace Garmetec.OpenLDV.ControlPanel
 			}
 
 			var selectedItem = lonWorksInterfacesPane.interfacesList.SelectedItems[0];
-			var item = selectedItem.Tag as DevInterfaceInfo;
+			var info = selectedItem.Tag as DevInterfaceInfo;
 			// Checked again because the Delete key reaches here without going through the menu's
 			// enabled state.
-			if (item == null || (item.Features & LdvFeatureFlags.Remove) == 0)
+			if (info == null || (info.Features & LdvFeatureFlags.Remove) == 0)
 			{
 				return;
 			}
@@ -2466,7 +2462,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 				var messageFlags = MessageBoxFlags.None;
 
 				// If it's a USB interface, also display the serial number as part of the message
-				var ultaDevice = item as UltaDevInterfaceInfo;
+				var ultaDevice = info as UltaDevInterfaceInfo;
 				if (ultaDevice != null)
 				{
 					messageText = string.Format(
@@ -2501,7 +2497,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void Reset_Click(object sender, EventArgs e)
 		{
-			var curInfo = Diagnostic_Click();
+			var curInfo = ShowDiagnosticsForSelection();
 			if (curInfo == null)
 			{
 				return;
@@ -2522,7 +2518,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void Restart_Click(object sender, EventArgs e)
 		{
-			var curInfo = Diagnostic_Click();
+			var curInfo = ShowDiagnosticsForSelection();
 			if (curInfo == null)
 			{
 				return;
@@ -2538,7 +2534,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void ServicePin_Click(object sender, EventArgs e)
 		{
-			var current = Diagnostic_Click();
+			var current = ShowDiagnosticsForSelection();
 			if (current == null)
 			{
 				return;
@@ -2555,14 +2551,12 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void ShowDiagnosticWindow_Click(object sender, EventArgs e)
 		{
-			var show = menuShowDiagnosticWindow.Checked;
-			ShowDiagnosticWindow(!show);
+			ShowDiagnosticWindow(!menuShowDiagnosticWindow.Checked);
 		}
 
 		private void SntpClient_Click(object sender, EventArgs e)
 		{
-			var mapForm = new SntpClientConfigForm();
-			mapForm.ShowDialog();
+			new SntpClientConfigForm().ShowDialog();
 		}
 
 		private void SortByName_Click(object sender, EventArgs e)
@@ -2579,14 +2573,14 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void Test_Click(object sender, EventArgs e)
 		{
-			var curInfo = Diagnostic_Click();
+			var curInfo = ShowDiagnosticsForSelection();
 			if (curInfo == null)
 			{
 				return;
 			}
 
-			var retVal = curInfo.Features;
-			var cancel = (retVal & LdvFeatureFlags.Cancel) != 0;
+			var features = curInfo.Features;
+			var cancel = (features & LdvFeatureFlags.Cancel) != 0;
 			// A cancellable test runs on after Test returns. Test mode is left on MsgTestComplete
 			// or MsgTestAbort in WndProc, or below if the start fails.
 			if (cancel) //still test in progress
@@ -2598,7 +2592,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 			Cursor.Current = Cursors.WaitCursor;
 			// Value is reset to 0 before Maximum changes, so it is within range for any new
 			// maximum of 0 or more.
-			if ((retVal & LdvFeatureFlags.ProgressBar) != 0) //support progress bar
+			if ((features & LdvFeatureFlags.ProgressBar) != 0) //support progress bar
 			{
 				//Start the progress bar here
 				this.toolStripProgressBar.Value = 0;
@@ -2623,7 +2617,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
 		private void TestStop_Click(object sender, EventArgs e)
 		{
-			var curInfo = Diagnostic_Click();
+			var curInfo = ShowDiagnosticsForSelection();
 			if (curInfo == null)
 			{
 				return;
@@ -2647,8 +2641,8 @@ namespace Garmetec.OpenLDV.ControlPanel
 		{
 			// Requires a selection. The Edit Profile item is enabled only for RNI interfaces, and
 			// the type is checked again below.
-			var i = lonWorksInterfacesPane.interfacesList.SelectedItems[0];
-			var info = i.Tag as DevInterfaceInfo;
+			var item = lonWorksInterfacesPane.interfacesList.SelectedItems[0];
+			var info = item.Tag as DevInterfaceInfo;
 
 			try
 			{
@@ -2675,7 +2669,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 			}
 		}
 
-		private DevInterfaceInfo Diagnostic_Click()
+		private DevInterfaceInfo ShowDiagnosticsForSelection()
 		{
 			if (lonWorksInterfacesPane.interfacesList.SelectedItems.Count == 0)
 			{
@@ -3094,9 +3088,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 				foreach (Control control in list)
 				{
 					var typ = control.GetType();
-					var typName = typ.Name;
-
-					if (typName == "DocComment")
+					if (typ.Name == "DocComment")
 					{
 						pi = typ.GetProperty("Lines");
 						var currLines = (int) pi.GetValue(control, null);
@@ -3138,14 +3130,14 @@ namespace Garmetec.OpenLDV.ControlPanel
 				// LParam points to a COPYDATASTRUCT laid out as this class declares it. The sender
 				// must use the same field order.
 				case WM_COPYDATA:
-					var getData =
+					var copyData =
 						(COPYDATASTRUCT) Marshal.PtrToStructure(m.LParam, typeof (COPYDATASTRUCT));
 					// Levels outside 300..305 are ignored, so WM_COPYDATA from any other sender
 					// has no effect here.
-					if (getData.eLevel >= (int) MessageLevel.MsgLevelMin && getData.eLevel <= (int) MessageLevel.MsgLevelMax)
+					if (copyData.eLevel >= (int) MessageLevel.MsgLevelMin && copyData.eLevel <= (int) MessageLevel.MsgLevelMax)
 					{
 						var curInfo = (DevInterfaceInfo) GetCurSelectedObject();
-						switch ((MessageLevel) getData.eLevel)
+						switch ((MessageLevel) copyData.eLevel)
 						{
 							case MessageLevel.MsgTestComplete:
 								Cursor.Current = Cursors.Default;
@@ -3171,7 +3163,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 								break;
 
 							case MessageLevel.MsgReplaceStatus:
-								DevInterfaceInfo.DiagnosticWindow.ReplaceText(getData.sString);
+								DevInterfaceInfo.DiagnosticWindow.ReplaceText(copyData.sString);
 								ShowDiagnosticWindow(true); //Show the text box
 								break;
 
@@ -3179,12 +3171,11 @@ namespace Garmetec.OpenLDV.ControlPanel
 								// The text must be a decimal number between 0 and the Maximum set
 								// in Test_Click. Convert.ToInt32 throws on other text, and
 								// ToolStripProgressBar.Value throws outside its range.
-								var pg = Convert.ToInt32(getData.sString);
-								this.toolStripProgressBar.Value = pg;
+								this.toolStripProgressBar.Value = Convert.ToInt32(copyData.sString);
 								break;
 
 							case MessageLevel.MsgDisplayStatus:
-								DevInterfaceInfo.DiagnosticWindow.AddText(getData.sString);
+								DevInterfaceInfo.DiagnosticWindow.AddText(copyData.sString);
 								ShowDiagnosticWindow(true); //Show the text box
 								break;
 
@@ -3194,12 +3185,12 @@ namespace Garmetec.OpenLDV.ControlPanel
 								// Expected text is "TransceiverID: <number>", for example
 								// "TransceiverID: 5". Any other first word only refreshes the
 								// grid.
-								var str = getData.sString.Split(' ');
-								if (str[0] == "TransceiverID:")
+								var words = copyData.sString.Split(' ');
+								if (words[0] == "TransceiverID:")
 								{
 									try
 									{
-										TransceiverID = Convert.ToInt32(str[1]);
+										TransceiverID = Convert.ToInt32(words[1]);
 									}
 									catch
 									{
@@ -3432,14 +3423,13 @@ namespace Garmetec.OpenLDV.ControlPanel
 		/// </summary>
 		public string GetCultureInfo()
 		{
-			var getVal = new RegistryKeyUtil();
-			getVal.SubKey = "Software\\LonWorks";
+			var key = new RegistryKeyUtil();
+			key.SubKey = "Software\\LonWorks";
 
 			var culture = "";
-			if (getVal.Open())
+			if (key.Open())
 			{
-				var lVal = getVal.GetStringValue("Language");
-				switch (lVal)
+				switch (key.GetStringValue("Language"))
 				{
 					case "ENA":
 						break;
