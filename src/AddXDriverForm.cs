@@ -34,7 +34,7 @@ namespace Garmetec.OpenLDV.ControlPanel
             cmbProfile.Items.AddRange(profiles);
             if (profiles.Length > 0)
             {
-                int index = Array.FindIndex(profiles, λ => string.Compare(λ, "Default", true) == 0);
+                int index = Array.FindIndex(profiles, profile => string.Compare(profile, "Default", true) == 0);
                 cmbProfile.SelectedIndex = Math.Max(index, 0);
             }
         }

@@ -538,7 +538,7 @@ namespace Garmetec.OpenLDV.ControlPanel
     public static bool IsUniqueName(string name)
     {
       using (RegistryKey dipsKey = Registry.LocalMachine.OpenSubKey(@"Software\LonWorks\DeviceDrivers"))
-        return dipsKey == null || !dipsKey.GetSubKeyNames().Any(λ => string.Compare(name, λ, true) == 0);
+        return dipsKey == null || !dipsKey.GetSubKeyNames().Any(subKeyName => string.Compare(name, subKeyName, true) == 0);
     }
   }
 }

@@ -40,8 +40,8 @@ namespace Garmetec.OpenLDV.ControlPanel
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             return new StandardValuesCollection(EnumExtensions.GetUnsortedNames(EnumType)
-                .Where(λ => EnumExtensions.IsBrowsable(EnumType, λ))
-                .Select(λ => Enum.Parse(EnumType, λ))
+                .Where(name => EnumExtensions.IsBrowsable(EnumType, name))
+                .Select(name => Enum.Parse(EnumType, name))
                 .ToArray());
         }
     }

@@ -37,7 +37,7 @@ namespace Garmetec.OpenLDV.ControlPanel
             // leading SortMark per place it must move up.
             PropertyDescriptor[] globalized = properties
                 .Cast<PropertyDescriptor>()
-                .Select((λ, index) => (PropertyDescriptor) new GlobalizedPropertyDescriptor(λ, properties.Count - index))
+                .Select((descriptor, index) => (PropertyDescriptor) new GlobalizedPropertyDescriptor(descriptor, properties.Count - index))
                 .ToArray();
             return new PropertyDescriptorCollection(globalized);
         }

@@ -100,8 +100,8 @@ namespace Garmetec.OpenLDV.ControlPanel
                     : ValidationMsgCode.InvalidIpAddrError;
             if (port <= 0 || port > ushort.MaxValue)
                 return ValidationMsgCode.PortOutOfRangeError;
-            if (LonWorksInterfaces.Ip852Devices.Any(λ => λ != self && λ.Port == port
-                    && IsValidIPAddress(λ.Address) && IPAddress.Parse(λ.Address).Equals(IPAddress.Parse(address))))
+            if (LonWorksInterfaces.Ip852Devices.Any(other => other != self && other.Port == port
+                    && IsValidIPAddress(other.Address) && IPAddress.Parse(other.Address).Equals(IPAddress.Parse(address))))
                 return ValidationMsgCode.AddrInUseError;
             return ValidationMsgCode.NoError;
         }

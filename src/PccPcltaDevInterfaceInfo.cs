@@ -43,7 +43,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         /// </summary>
         private static PccPcltaDataConfig FindDataConfig(string name)
         {
-            return LonWorksInterfaces.PcltaDevices.FirstOrDefault(λ => string.Compare(λ.Name, name, true) == 0)
+            return LonWorksInterfaces.PcltaDevices.FirstOrDefault(config => string.Compare(config.Name, name, true) == 0)
                    ?? PccPcltaDataConfig.Find(name);
         }
 

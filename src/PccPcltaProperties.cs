@@ -208,7 +208,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         private static string FormatBytes(byte[] bytes)
         {
-            return string.Join(" ", bytes.Select(λ => λ.ToString("X2")));
+            return string.Join(" ", bytes.Select(b => b.ToString("X2")));
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         private static byte[] ParseBytes(string text, int length)
         {
             byte[] bytes = (text ?? "").Split(BYTE_SEPARATORS, StringSplitOptions.RemoveEmptyEntries)
-                .Select(λ => Convert.ToByte(λ, 16))
+                .Select(part => Convert.ToByte(part, 16))
                 .ToArray();
             if (bytes.Length != length)
             {

@@ -32,7 +32,7 @@ namespace Garmetec.OpenLDV.ControlPanel
                 {
                     if (parts.Length == 3)
                     {
-                        byte[] numbers = parts.Select(λ => byte.Parse(λ, culture)).ToArray();
+                        byte[] numbers = parts.Select(part => byte.Parse(part, culture)).ToArray();
                         return new U60BufferOutputOption(numbers[0], numbers[1], numbers[2], null);
                     }
                 }

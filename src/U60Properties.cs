@@ -92,7 +92,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         [System.Reflection.Obfuscation(Exclude = true)]
         public U60BufferInputOption U60_ApplicationBufferInput
         {
-            get { return GetInput(U60Data.Buffers.app, λ => U60_ApplicationBufferInput = λ); }
+            get { return GetInput(U60Data.Buffers.app, option => U60_ApplicationBufferInput = option); }
             set { SetInput(value, true, "U60_ApplicationBufferInput"); }
         }
 
@@ -100,7 +100,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         [System.Reflection.Obfuscation(Exclude = true)]
         public U60BufferOutputOption U60_ApplicationBufferOutput
         {
-            get { return GetOutput(U60Data.Buffers.app, λ => U60_ApplicationBufferOutput = λ); }
+            get { return GetOutput(U60Data.Buffers.app, option => U60_ApplicationBufferOutput = option); }
             set { SetOutput(value, true, "U60_ApplicationBufferOutput"); }
         }
 
@@ -108,7 +108,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         [System.Reflection.Obfuscation(Exclude = true)]
         public U60BufferInputOption U60_NetworkBufferInput
         {
-            get { return GetInput(U60Data.Buffers.net, λ => U60_NetworkBufferInput = λ); }
+            get { return GetInput(U60Data.Buffers.net, option => U60_NetworkBufferInput = option); }
             set { SetInput(value, false, "U60_NetworkBufferInput"); }
         }
 
@@ -116,7 +116,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         [System.Reflection.Obfuscation(Exclude = true)]
         public U60BufferOutputOption U60_NetworkBufferOutput
         {
-            get { return GetOutput(U60Data.Buffers.net, λ => U60_NetworkBufferOutput = λ); }
+            get { return GetOutput(U60Data.Buffers.net, option => U60_NetworkBufferOutput = option); }
             set { SetOutput(value, false, "U60_NetworkBufferOutput"); }
         }
 
