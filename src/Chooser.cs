@@ -50,10 +50,10 @@ namespace Garmetec.OpenLDV.ControlPanel
 		public	string	Name;
 		public	int		ID;
 
-		public NameIDList(string s, int i)
+		public NameIDList(string name, int id)
 		{
-			this.Name = s;
-			this.ID = i;
+			this.Name = name;
+			this.ID = id;
 		}
 
 		/// <summary>

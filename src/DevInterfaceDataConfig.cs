@@ -520,8 +520,7 @@ namespace Garmetec.OpenLDV.ControlPanel
     {
       // Colons, spaces and dashes are removed and the result is upper-cased. For example,
       // "aa:bb-cc dd" becomes "AABBCCDD".
-      string[] separated = authKey.Split(MD5_SEPARATORS);
-      authKey = string.Join<string>(null, separated).ToUpper();
+      authKey = string.Join<string>(null, authKey.Split(MD5_SEPARATORS)).ToUpper();
       if (string.IsNullOrEmpty(authKey))
         authKey = "00000000000000000000000000000000";
     }

@@ -312,10 +312,9 @@ namespace Garmetec.OpenLDV.ControlPanel
         public static T ParseDescription<T>(
             string description)
         {
-            var val = ParseDescription(typeof(T), description);
             // The boxed enum is unboxed to T, so T must be the same enum type passed to the
             // lookup.
-            return (T)(object)val;
+            return (T)(object)ParseDescription(typeof(T), description);
         }
 
         /// <summary>
@@ -328,8 +327,7 @@ namespace Garmetec.OpenLDV.ControlPanel
             string description,
             bool ignoreCase)
         {
-            var val = ParseDescription(typeof(T), description, ignoreCase);
-            return (T)(object)val;
+            return (T)(object)ParseDescription(typeof(T), description, ignoreCase);
         }
     }
 }

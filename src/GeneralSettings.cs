@@ -10,7 +10,7 @@ namespace Garmetec.OpenLDV.ControlPanel
     {
         public const int DefaultInitdFlag = 1;
         public const int DefaultL7Pages = 6;
-        public const int DefaultImageIndex = 0;
+        public const int DefaultNameIndex = 0;
 
         public const string LDVX_LONBASE_KEY = @"System\CurrentControlSet\Services\pnplon\Parameters";
 
@@ -18,7 +18,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         public string strNumBase;
         public bool bSkipWarnOnDelete;
 
-        int origImageIndex;
+        int origNameIndex;
         int origUplinkBuffering;
 
         #region WinForms Designer fields
@@ -38,11 +38,11 @@ namespace Garmetec.OpenLDV.ControlPanel
         /// <summary>
         /// Index of the chosen starting name in cmbNumBase, so 0 is LON1.
         /// </summary>
-        int ImageIndex
+        int NameIndex
         {
             get
             {
-                return GetPCLTAParam("NameIndex", DefaultImageIndex);
+                return GetPCLTAParam("NameIndex", DefaultNameIndex);
             }
             set
             {
@@ -117,10 +117,10 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             InitializeComponent();
 
-            origImageIndex = ImageIndex;
+            origNameIndex = NameIndex;
             // This reads the registry again. A stored index outside -1..8 makes the combo box
             // throw, because it holds nine names.
-            cmbNumBase.SelectedIndex = ImageIndex;
+            cmbNumBase.SelectedIndex = NameIndex;
 
             origUplinkBuffering = L7Pages;
             // NumericUpDown throws if the stored page count is outside its 1..99 range. This value
@@ -151,8 +151,8 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             // The value is read back from the registry after writing, so a failed write leaves the
             // stored index unchanged and no reboot warning appears.
-            ImageIndex = cmbNumBase.SelectedIndex;
-            if (origImageIndex != ImageIndex)
+            NameIndex = cmbNumBase.SelectedIndex;
+            if (origNameIndex != NameIndex)
                 System.Windows.Forms.MessageBox.Show("The device name base configuration settings have changed.\nYou must re-boot your computer for these changes to take effect.", System.Windows.Forms.Application.ProductName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 
             // The page count is saved without a reboot prompt, unlike the name base.

@@ -113,7 +113,7 @@ namespace Garmetec.OpenLDV.ControlPanel
                     return false;
                 }
 
-                cfg.NameIndex = Convert.ToInt32(key.GetValue("NameIndex", GeneralSettingsForm.DefaultImageIndex));
+                cfg.NameIndex = Convert.ToInt32(key.GetValue("NameIndex", GeneralSettingsForm.DefaultNameIndex));
                 return true;
             }
         }

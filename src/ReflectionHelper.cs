@@ -56,8 +56,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
             // Throws InvalidCastException when the stored value is not a T, and a null value
             // cannot be cast to a value type T.
-            var result = (T)field.GetValue(obj);
-            return result;
+            return (T)field.GetValue(obj);
         } // GetField
 
         ///<summary>
@@ -196,9 +195,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
             // A null args array calls a method with no parameters; exceptions from the method come
             // back wrapped in TargetInvocationException.
-            var result = method.Invoke(obj, args);
-
-            return result;
+            return method.Invoke(obj, args);
         } // CallMethod
     } // ReflectionHelper
 } // namespace

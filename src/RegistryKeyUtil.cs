@@ -75,24 +75,24 @@ namespace Garmetec.OpenLDV.ControlPanel {
             }
             return false;
         }        
-        public string GetStringValue(string stringRegistry){	
+        public string GetStringValue(string valueName){	
             string stringValue = "";
             if (CurKey != null){
-                stringValue = Convert.ToString(CurKey.GetValue(stringRegistry));
+                stringValue = Convert.ToString(CurKey.GetValue(valueName));
             }
             return stringValue;
         }        
-        public bool SetStringValue(string stringRegistry, string strValue){	
+        public bool SetStringValue(string valueName, string strValue){	
             if (CurKey != null){
-                CurKey.SetValue(stringRegistry, (object)strValue);
+                CurKey.SetValue(valueName, strValue);
                 return true;
             }
             return false;
         }        
-        public int GetDWordValue(string stringRegistry){	
+        public int GetDWordValue(string valueName){	
             int dwordValue = 0;
             if (CurKey != null){
-                dwordValue = Convert.ToInt32(CurKey.GetValue(stringRegistry));
+                dwordValue = Convert.ToInt32(CurKey.GetValue(valueName));
             }
             return dwordValue;
         }        
@@ -100,16 +100,16 @@ namespace Garmetec.OpenLDV.ControlPanel {
         /// When the value is missing the registry returns defaultValue. When no key is open the
         /// result is 0, not defaultValue.
         /// </summary>
-        public int GetDWordValue(string stringRegistry, int defaultValue){	
+        public int GetDWordValue(string valueName, int defaultValue){	
             int dwordValue = 0;
             if (CurKey != null){
-                dwordValue = Convert.ToInt32(CurKey.GetValue(stringRegistry, (object)defaultValue));
+                dwordValue = Convert.ToInt32(CurKey.GetValue(valueName, defaultValue));
             }
             return dwordValue;
         }        
-        public bool SetDWordValue(string stringRegistry, int dwordValue){	
+        public bool SetDWordValue(string valueName, int dwordValue){	
             if (CurKey != null){
-                CurKey.SetValue(stringRegistry, (object)dwordValue, Microsoft.Win32.RegistryValueKind.DWord);
+                CurKey.SetValue(valueName, dwordValue, Microsoft.Win32.RegistryValueKind.DWord);
                 return true;
             }
             return false;

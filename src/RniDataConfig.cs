@@ -58,8 +58,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         private const string UPLINK_REGISTRY_KEY = @"SOFTWARE\LonWorks\xDriver\RNIs";
 
         /// <summary>
-        /// Indexes into the three-part name. Profile and DownlinkKey below use the literals 1 and 2
-        /// instead.
+        /// Indexes into the three-part name.
         /// </summary>
         private const int PART_X = 0;
         private const int PART_PROFILE = 1;
@@ -79,7 +78,7 @@ namespace Garmetec.OpenLDV.ControlPanel
             // below, so a new interface starts in MD5 mode with the default key.
             using (RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
             {
-                key.SetValue(KEY_AUTH_ENABLE, (int)1, RegistryValueKind.DWord);
+                key.SetValue(KEY_AUTH_ENABLE, 1, RegistryValueKind.DWord);
                 key.SetValue(KEY_AUTH_KEY_OLD, "00000000000000000000000000000000");
             }
 
@@ -161,7 +160,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             // Limiting the split to three parts keeps any further dots inside the downlink key.
             // For example, "X.Default.a.b" gives profile "Default" and key "a.b".
-            get { return Name.Split(SEPARATORS, 3, StringSplitOptions.None)[1]; }
+            get { return Name.Split(SEPARATORS, 3, StringSplitOptions.None)[PART_PROFILE]; }
             set
             {
                 if (string.IsNullOrEmpty(value))
@@ -174,7 +173,7 @@ namespace Garmetec.OpenLDV.ControlPanel
                         "xDriver Profile name must not contain \"{0}\" separator characters.", SEPARATORS[0]));
 
                 string[] parts = Name.Split(SEPARATORS, 3, StringSplitOptions.None);
-                parts[1] = value;
+                parts[PART_PROFILE] = value;
                 // Assigning Name runs ValidateName, so a profile that does not exist is rejected
                 // there.
                 Name = string.Join(SEPARATORS[0], parts);
@@ -183,7 +182,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         public string DownlinkKey
         {
-            get { return Name.Split(SEPARATORS, 3, StringSplitOptions.None)[2]; }
+            get { return Name.Split(SEPARATORS, 3, StringSplitOptions.None)[PART_DOWNLINK_KEY]; }
             set
             {
                 // The downlink key may contain dots. Only the first two dots act as separators.
@@ -191,7 +190,7 @@ namespace Garmetec.OpenLDV.ControlPanel
                     throw new ArgumentException("xDriver Downlink Key must be non-empty.");
 
                 string[] parts = Name.Split(SEPARATORS, 3, StringSplitOptions.None);
-                parts[2] = value;
+                parts[PART_DOWNLINK_KEY] = value;
                 Name = string.Join(SEPARATORS[0], parts);
             }
         }
@@ -320,14 +319,14 @@ namespace Garmetec.OpenLDV.ControlPanel
             if (parts.Length < 3)
                 throw new ArgumentException("xDriver name must contain at least three components separated by '.' characters.");
             // The comparison is case-insensitive, so "x.Default.k" is also accepted.
-            if (string.Compare(parts[0], "X", true) != 0)
+            if (string.Compare(parts[PART_X], "X", true) != 0)
                 throw new ArgumentException("First component of xDriver name must be 'X'.");
-            if (string.IsNullOrEmpty(parts[1]) || string.IsNullOrEmpty(parts[2]))
+            if (string.IsNullOrEmpty(parts[PART_PROFILE]) || string.IsNullOrEmpty(parts[PART_DOWNLINK_KEY]))
                 throw new ArgumentException("All components of xDriver name must be non-empty.");
             // Only profiles with a subkey under LDVX_PROFILES_KEY are accepted, matched
             // case-insensitively.
-            if (!IsValidXDriverProfile(parts[1]))
-                throw new ArgumentException(string.Format("The xDriver Profile \"{0}\" does not exist.", parts[1]));
+            if (!IsValidXDriverProfile(parts[PART_PROFILE]))
+                throw new ArgumentException(string.Format("The xDriver Profile \"{0}\" does not exist.", parts[PART_PROFILE]));
         }
 
         [ReadOnly(true)]

@@ -178,21 +178,21 @@ namespace Garmetec.OpenLDV.ControlPanel
         {
             var bufferConfig = BufferConfig.Create();
 
-            bufferConfig.app.bufferCounts[0] = nAppInBufCount;
-            bufferConfig.app.bufferCounts[1] = nAppOutBufCount;
-            bufferConfig.app.bufferCounts[2] = nAppPriOutBufCount;
-            bufferConfig.net.bufferCounts[0] = nNetInBufCount;
-            bufferConfig.net.bufferCounts[1] = nNetOutBufCount;
-            bufferConfig.net.bufferCounts[2] = nNetPriOutBufCount;
+            bufferConfig.app.bufferCounts[BufferConfig.In] = nAppInBufCount;
+            bufferConfig.app.bufferCounts[BufferConfig.Out] = nAppOutBufCount;
+            bufferConfig.app.bufferCounts[BufferConfig.PriorityOut] = nAppPriOutBufCount;
+            bufferConfig.net.bufferCounts[BufferConfig.In] = nNetInBufCount;
+            bufferConfig.net.bufferCounts[BufferConfig.Out] = nNetOutBufCount;
+            bufferConfig.net.bufferCounts[BufferConfig.PriorityOut] = nNetPriOutBufCount;
 
-            bufferConfig.app.bufferSizes[0] = nAppInBufSize;
-            bufferConfig.app.bufferSizes[1] = nAppOutBufSize;
+            bufferConfig.app.bufferSizes[BufferConfig.In] = nAppInBufSize;
+            bufferConfig.app.bufferSizes[BufferConfig.Out] = nAppOutBufSize;
             // The priority output buffer has no size selector of its own, so it takes the normal
             // output size; the same holds for the network side below.
-            bufferConfig.app.bufferSizes[2] = nAppOutBufSize;
-            bufferConfig.net.bufferSizes[0] = nNetInBufSize;
-            bufferConfig.net.bufferSizes[1] = nNetOutBufSize;
-            bufferConfig.net.bufferSizes[2] = nNetOutBufSize;
+            bufferConfig.app.bufferSizes[BufferConfig.PriorityOut] = nAppOutBufSize;
+            bufferConfig.net.bufferSizes[BufferConfig.In] = nNetInBufSize;
+            bufferConfig.net.bufferSizes[BufferConfig.Out] = nNetOutBufSize;
+            bufferConfig.net.bufferSizes[BufferConfig.PriorityOut] = nNetOutBufSize;
 
             ushort u16memoryRequired;
             LdvCode errorCode = UltaDevInterfaceInfo.ValidateUltaBufferConfig(ref bufferConfig, out u16memoryRequired);
