@@ -276,7 +276,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 				WindowsIdentity.GetCurrent().Name);
 
 			//find UI language and set it accordingly
-			var culture = GetCultureInfo();
+			var culture = GetCultureName();
 			// The UI culture is set before InitializeComponent so the designer resources load in
 			// that language. An empty result keeps the thread's culture.
 			if (culture != "")
@@ -3421,7 +3421,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 		/// Maps the LonWorks "Language" registry value to a culture name. "ENA", an unknown value
 		/// or a missing key return "", which leaves the culture unchanged.
 		/// </summary>
-		public string GetCultureInfo()
+		public string GetCultureName()
 		{
 			var key = new RegistryKeyUtil();
 			key.SubKey = "Software\\LonWorks";
