@@ -78,8 +78,7 @@ namespace Garmetec.OpenLDV.ControlPanel
             catch (Exception ex)
             {
                 // The watchdog of a test that did not start must not abort a later one.
-                testTimer.Dispose();
-                testTimer = null;
+                StopTimer();
                 App.ShowError("Failed to start test.\nError: " + ex.Message);
                 return false;
             }
@@ -91,11 +90,7 @@ namespace Garmetec.OpenLDV.ControlPanel
         {        
             // The watchdog is disarmed before anything else so it cannot fire and abort a test
             // that has already finished.
-            if (testTimer != null)
-            {
-                testTimer.Dispose();
-                testTimer = null;
-            }
+            StopTimer();
 
             if (!TestInProgress)
                 return;
@@ -118,11 +113,7 @@ namespace Garmetec.OpenLDV.ControlPanel
 
         public override void KillTest()
         {
-            if (testTimer != null)
-            {
-                testTimer.Dispose();
-                testTimer = null;
-            }
+            StopTimer();
 
             if (!TestInProgress)
                 return;
@@ -134,6 +125,15 @@ namespace Garmetec.OpenLDV.ControlPanel
             System.Threading.Thread.Sleep(100);
 
             TestInProgress = false;
+        }
+
+        private void StopTimer()
+        {
+            if (testTimer != null)
+            {
+                testTimer.Dispose();
+                testTimer = null;
+            }
         }
         
         public override bool SetTransceiverID(int xID)
