@@ -209,14 +209,23 @@ namespace Garmetec.OpenLDV.ControlPanel
                     base.Name = value;
                     return;
                 }
-                string oldEntry = string.Format("X.{0}.{1}", Profile, uplinkKey);
+                string oldEntry = UplinkEntry(uplinkKey);
                 base.Name = value;
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(UPLINK_REGISTRY_KEY))
                 {
                     key.DeleteValue(oldEntry, false);
-                    key.SetValue(string.Format("X.{0}.{1}", Profile, uplinkKey), DownlinkKey);
+                    key.SetValue(UplinkEntry(uplinkKey), DownlinkKey);
                 }
             }
+        }
+
+        /// <summary>
+        /// The name of the uplink map entry, X.&lt;profile&gt;.&lt;uplink key&gt;, that points at this
+        /// downlink key.
+        /// </summary>
+        private string UplinkEntry(string uplink)
+        {
+            return string.Format("X.{0}.{1}", Profile, uplink);
         }
 
         [ReadOnly(true)]
@@ -282,9 +291,9 @@ namespace Garmetec.OpenLDV.ControlPanel
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(UPLINK_REGISTRY_KEY))
                 {
                     if (!string.IsNullOrEmpty(uplinkKey))
-                        key.DeleteValue(string.Format("X.{0}.{1}", Profile, uplinkKey), false);
+                        key.DeleteValue(UplinkEntry(uplinkKey), false);
                     if (!string.IsNullOrEmpty(value))
-                        key.SetValue(string.Format("X.{0}.{1}", Profile, value), DownlinkKey);
+                        key.SetValue(UplinkEntry(value), DownlinkKey);
                 }
                 using(RegistryKey key = OpenMyDeviceKey(true)) // Open in read/write mode
                 {
